@@ -1326,12 +1326,8 @@ public class AIDriveControllerChaseCar : AIDriveController {
 
     #region common follow attack func
     private bool DetectAimCar(Vector3 ViewBeginPosition, Vector3 ViewEndPosition) {
-        // COMBAT mode looks for cars on CARLAYER, and other modes look on PLAYERLAYER.
-        if (GameState.Instance.gameModel == GameState.GameModel.COMBAT) {
-            return DetectHide(ViewBeginPosition, ViewEndPosition, (1 << GlobalDefine.CARLAYER));
-        } else {
-            return DetectHide(ViewBeginPosition, ViewEndPosition, (1 << GlobalDefine.PLAYERLAYER));
-        }
+        // The target is always the player (the only setTargetCar passes Player), so every mode looks on PLAYERLAYER.
+        return DetectHide(ViewBeginPosition, ViewEndPosition, (1 << GlobalDefine.PLAYERLAYER));
     }
     private bool DetectHide(Vector3 ViewBeginPosition, Vector3 ViewEndPosition, int layer) {
         RaycastHit hit;

@@ -14,7 +14,7 @@ public class BackGroundAICar : MonoBehaviour
 	private const int CarMaxSpeed = 100;
 	private const int CarMindSpeed = 50;
 
-	private const float roadWidth = GlobalDefine.RoadWidth;
+	private static readonly float roadWidth = GlobalDefine.RoadWidth;
 	/// <summary>
 	/// Ai的刹车控制
 	/// </summary>

@@ -2,6 +2,7 @@ public enum PageKind{
 	
 	car = 0,
 	weapon = 1,
+	none = 2,
 	
 }
 
@@ -96,4 +97,58 @@ public enum CarType{
 	meatWagon = 1, // 高续航
 		
 	offRoadCar = 2 // 高越野
+}
+
+public enum CarPartType{
+	Engine = 0,
+	CarBody = 1,
+	Underpan = 2,
+	Electric = 3,
+	CarPartCnt = 4,
+}
+
+/// <summary>
+/// 1-7 are the task ids of EscapeModelData.Task1-3, in the order of PriceDefine.TaskString.
+/// RacingRound is only used in the HUD and lies outside 1-7.
+/// </summary>
+public enum TaskType{
+	ArrestCar = 1,
+	DestroyCar = 2,
+	CollectBadges = 3,
+	DestroyFlags = 4,
+	RacingRank = 5,
+	SpeedReach = 6,
+	RemainingBlood = 7,
+	RacingRound = 8,
+}
+
+public enum WindowKind{
+	achieveWindow,
+	buyWindow,
+	carUpgradeWindow,
+	chooseCarScreen,
+	CreditGroup,
+	dailyWindow,
+	gameModelSelectScreen,
+	HintGroup,
+	hotSailLittleWindow,
+	hotsailWindow,
+	levelSelectScreen,
+	moneyWindow,
+	playerInfoWindow,
+	storeWindow,
+	upgradeScreen,
+	VideoGroup,
+	weaponUpgradeWindow,
+}
+
+public enum ScreenKind{
+	MainScreen,
+	ChooseCarScreen,
+	UpgradeScreen,
+}
+
+public enum PartType{
+	GameOver,
+	SixMission,
 }

@@ -228,7 +228,7 @@ public class GameScreenCarCtrlManager : MonoBehaviour
     {
       showCarCtrState(false, false, false);
     }
-    else if (carCtrlKind == CarControlKind.Default)
+    else if (carCtrlKind == CarControlKind.Buttons)
     {
       showCarCtrState(true, true);
     }

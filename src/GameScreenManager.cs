@@ -241,7 +241,7 @@ public class GameScreenManager : MonoBehaviour {
     private void initGameModelShow()
     {
         // Any model other than the two racing ones counts as a chase model here. MaxTaskValue is
-        // only filled for escape and freedom.
+        // only filled for escape and chase.
         isNotRacingModel = true;
         for (int index = 0; index < taskCompletValue.Length; index++)
         {
@@ -263,7 +263,7 @@ public class GameScreenManager : MonoBehaviour {
             BackButton.SetActiveRecursively(true);
             ChaseBackButton.SetActiveRecursively(false);
         }
-        else if (GameState.Instance.gameModel == GameModel.escape || GameState.Instance.gameModel == GameModel.freedom)
+        else if (GameState.Instance.gameModel == GameModel.escape || GameState.Instance.gameModel == GameModel.chase)
         {
             ChaseUpContainer.SetActiveRecursively(true);
             RacingUpContainer.SetActiveRecursively(false);

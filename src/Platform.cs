@@ -2,6 +2,9 @@ using UnityEngine;
 using System.Collections;
 using System.IO;
 
+public delegate void OnPurcasePackageSuccess(string skuId);
+public delegate void OnFullSCreenExitClosedListener();
+
 public class Platform : MonoBehaviour
 {
 

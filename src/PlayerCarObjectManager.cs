@@ -209,8 +209,8 @@ public class PlayerCarObjectManager : MonoBehaviour {
         EscapeModelData escapeModelData=AttributionInfo.escapeModelDatas[GameState.Instance.missionLevel];
         MaxEscapeAICarFlushDeltaTime = escapeModelData.CarFlushTime;
         MaxFlushEscapeMissionDeltaTime = escapeModelData.ToolFlushTime;
-		PlayerTransform.position =new Vector3(escapeModelData.StartPosition[0],groundY+carCtl.carY,escapeModelData.StartPosition[2]);
-		PlayerTransform.rotation=Quaternion.Euler(new Vector3(escapeModelData.StartRotation[0],escapeModelData.StartRotation[1],escapeModelData.StartRotation[2]));
+		PlayerTransform.position =new Vector3((float)escapeModelData.StartPosition[0],groundY+carCtl.carY,(float)escapeModelData.StartPosition[2]);
+		PlayerTransform.rotation=Quaternion.Euler(new Vector3((float)escapeModelData.StartRotation[0],(float)escapeModelData.StartRotation[1],(float)escapeModelData.StartRotation[2]));
         gameScreenManager.setGameTime(escapeModelData.GameTime);
         
         allTaskTpye = 0;

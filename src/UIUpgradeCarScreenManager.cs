@@ -2,17 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
 
-public enum PageKind
-{
-	car,
-	
-	weapon,
-	
-	none
-}
-
-
-
 public class UIUpgradeCarScreenManager : MonoBehaviour 
 {
 	public UISprite TutorBg2;

@@ -39,7 +39,7 @@ public class missionSignPosition : MonoBehaviour {
         signTransform.localScale = smallMapItem.transform.localScale;
 		initChangjingKind ();
 		updateSignPosition();
-		MaxBlood=AttributionInfo.escapeModelDatas[GameState.Instance.missionLevel].FlagBlood;
+		MaxBlood=(float)AttributionInfo.escapeModelDatas[GameState.Instance.missionLevel].FlagBlood;
 		
 		curBlood=MaxBlood;
 		isBroken=false;
