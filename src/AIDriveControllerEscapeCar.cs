@@ -177,7 +177,7 @@ public class AIDriveControllerEscapeCar : AIDriveController {
 	/// <summary>
 	/// 找到目前AI车距离逃逸目标最远的点，如果有多个分叉口
 	/// </summary>
-	private int findNextFarEscapepoint(int u)
+	public int findNextFarEscapepoint(int u)
 	{
 		int retIndex = u;
 		int preIndex = u;

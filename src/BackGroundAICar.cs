@@ -44,7 +44,7 @@ public class BackGroundAICar : MonoBehaviour
 
 	private int preWayPoint = -1;
 
-	carControl carController;
+	CarControl carController;
 
 	/// <summary>
 	/// 是否要暂停
@@ -83,7 +83,7 @@ public class BackGroundAICar : MonoBehaviour
 
 	void Awake()
 	{
-		carController = GetComponent<carControl>();
+		carController = GetComponent<CarControl>();
 
 
 		rigidBody = rigidbody;

@@ -14,7 +14,7 @@ public class BgCarManager : MonoBehaviour {
 	public PoolManager poolManager;
 	private GameObject bgCarTmp;
 	private BackGroundAICar bgCarAI;
-	private carControl bgCarCtr;
+	private CarControl bgCarCtr;
 	private EscapeCarInfo carInfo;
 	
 	public int maxBgCarCnt = 20;

@@ -298,6 +298,12 @@ public class PlayerCarObjectManager : MonoBehaviour {
         updateEscapeModelMissionState();
         updateEscapeAICarState();
         updateArrowShiningAction();
+        curTime += Time.deltaTime;
+        if (curTime > AIChangeDeltaTime)
+        {
+            curTime -= AIChangeDeltaTime;
+            updateEscapeAIChange();
+        }
     }    
     private void updateArrowShiningAction()
     {

@@ -1007,6 +1007,7 @@ public class UIChooseCarScreenManager : MonoBehaviour {
 			}
 
 			Settings.lastUseWeaponId = currentShowWeaponKind;
+			GameState.Instance.CarKind = currentShowCarID;
 			UILoadingScreenManager.jumpScreenKind = GameState.Instance.changjingKind;
 			Application.LoadLevel(UILoadingScreenManager.LoadingName);
 			FlurryManager.MissionEnterLogEvent(GameState.Instance.missionLevel);
@@ -1019,6 +1020,7 @@ public class UIChooseCarScreenManager : MonoBehaviour {
 			if(GameState.Instance.isFirstEnterLevel) {
 				FlurryManager.FirstEnterLogEvent(GameState.Instance.missionLevel);
 			}
+			Settings.setFirstEnterLevel(GameState.Instance.missionLevel);
 			return true;
 		}
 		return false;

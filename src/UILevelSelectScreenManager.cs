@@ -95,7 +95,13 @@ public class UILevelSelectScreenManager : MonoBehaviour {
 	}
 	
 	void Start () {
-		
+		// A return from a level reopens the stage of that level (jumpScreenKind 1) or of the next
+		// one (3); the level screen takes the request from there.
+		int jump = GameState.Instance.jumpScreenKind;
+		if(jump == 1 || jump == 3){
+			showCurrentLevel(Mathf.Min((GameState.Instance.missionLevel + (jump == 3 ? 1 : 0))/Settings.EachChangjingLevelCnt, levelButtons.Count-1));
+			LevelSelectButtonClick(levelButtons[currentShowLevel]);
+		}
 	}
 	
 	void Update () {

@@ -84,6 +84,8 @@ public class UIMainScreenManager : MonoBehaviour {
 				Settings.isShowHotSailOnMainScreenPre = true;
 			}
 			Settings.isFirstGotoMainScreen = true;
+			// A launch is no return from a level (GameState's jumpScreenKind starts at 1).
+			GameState.Instance.jumpScreenKind = -1;
 			Platform.Instance.ShowFullScreenSmall();
 			// The daily bonus opens by itself only if this is not the first load, a bonus is
 			// available, and tutorial part two is not pending.
@@ -166,6 +168,15 @@ public class UIMainScreenManager : MonoBehaviour {
 	void Start () {
 		flushShopShingSignState();
 		flushAchieveShiningSignState();
+		// A return from a level opens what it asks for: 1 and 3 level select, which goes on to the
+		// level screen; 5 the garage with the car just driven.
+		if(GameState.Instance.jumpScreenKind == 1 || GameState.Instance.jumpScreenKind == 3){
+			StartButtonClick(StartButton);
+		}
+		else if(GameState.Instance.jumpScreenKind == 5){
+			currentShowCarId = GameState.Instance.CarKind;
+			GarageButtonClick(garageButton);
+		}
 	}
 	
 	void Update () {

@@ -74,6 +74,7 @@ namespace UnityEngine
 		public void SetTexture(string propertyName, Texture texture) { }
 		public void SetFloat(string propertyName, float value) { }
 		public void SetColor(string propertyName, Color value) { }
+		public void SetVector(string propertyName, Vector4 value) { }
 	}
 	public class Mesh : Object { }
 
