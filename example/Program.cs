@@ -8,6 +8,8 @@ static class Program
 {
 	static void Main()
 	{
+		Host.throwErrors = false;
+		Debug.output = Console.Error;
 		GameState state = GameState.Instance;
 		new GameObject("ReadDataManager").AddComponent<ReadDataManager>();
 		new GameObject("Loading").AddComponent<UILoadingScreenManager>();

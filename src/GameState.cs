@@ -121,6 +121,7 @@ public class GameState : MonoBehaviour {
     }	
 	void Update () {
 		updateGameTime();
+		UpGradeAndFixTimeManager.getInstance().update();
 	}
 	
 	private float curOnLineTime = 0f;

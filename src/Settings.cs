@@ -355,6 +355,7 @@ public class Settings {
 		medalCnt += newMedalCnt;
 		ChangjingTotleMedal[whichChangjing] += newMedalCnt;
 		medalLevel[level] = cnt;
+		addAchieveValue(11, newMedalCnt);
 		int levelInchangjing = level % EachChangjingLevelCnt;
 		// A medal on a level can raise the scene's unlock level to (index within scene / 2) + 2.
 		// For example, level 17 is scene 1, position 5, so it unlocks up to 4.
@@ -364,12 +365,8 @@ public class Settings {
 			if (curUnlockLevel[whichChangjing] == EachChangjingLevelCnt / 2 + 1) {
 				addAchieveValue(10);
 			}
-			// Returns true only when the unlock level advanced. In that case achievement 11 is not
-			// given the new medals.
+			// Returns true only when the unlock level advanced.
 			return true;
-		}
-		else {
-			addAchieveValue(11, newMedalCnt);
 		}
 		return false;
 	}
@@ -857,6 +854,7 @@ public class Settings {
 		// The platform reports offline time in milliseconds, and it is converted to seconds before
 		// being added.
 		AddOffLineTime (Platform.Instance.getOffLineTime () / 1000);
+		UpGradeAndFixTimeManager.getInstance().Init();
 	}
 
 	static void initNetTime() {

@@ -44,6 +44,8 @@ public class UpGradeAndFixTimeManager
 
     public void Init()
     {
+        // Saved times are what was left at quit (Finished). onLineTime starts again from the
+        // off-line time at each launch, so they serve as due times and off-line time counts.
         for (int i = 0, len = Settings.carGradeInfo.Length; i < len; i++)
         {
             for (int j = 0; j < CarPartCnt; j++)
@@ -64,6 +66,13 @@ public class UpGradeAndFixTimeManager
             }
         }
 
+        for (int i = 0, len = Settings.weaponUpgradeLeftTime.Length; i < len; i++)
+        {
+            if (Settings.weaponUpgradeLeftTime[i] >= 0)
+            {
+                addWeaponUpgradeTime(i, Settings.weaponUpgradeLeftTime[i], 0);
+            }
+        }
     }
 
     public void Finished()
@@ -123,14 +132,14 @@ public class UpGradeAndFixTimeManager
             if (carPart < 0)
             {
                 value = getLeftTime();
-                carLevelUpLeftTime = Mathf.Min(value, carLevelUpLeftTime);
+                carFixLefTime = Mathf.Min(value, carFixLefTime);
                 Settings.setCarFixLeftTime(carId, value);
             }
             else
             {
                 value = getLeftTime();
 
-                carFixLefTime = Mathf.Min(value, carFixLefTime);
+                carLevelUpLeftTime = Mathf.Min(value, carLevelUpLeftTime);
                 Settings.setCarUpgradeLeftTime(carId, carPart, value);
             }
         }

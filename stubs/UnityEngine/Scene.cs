@@ -12,6 +12,8 @@ namespace UnityEngine
 {
 	public static class Host
 	{
+		/// <summary>Whether an error in a script's message stops the host; false logs it and goes on, as the engine does.</summary>
+		public static bool throwErrors = true;
 		/// <summary>Runs one frame of the given length in seconds (scaled by Time.timeScale).</summary>
 		public static void RunFrame(float seconds = 1f / 30f) { Scene.RunFrame(seconds); }
 		public static void RunFrames(int count, float seconds = 1f / 30f) { for (int i = 0; i < count; i++) Scene.RunFrame(seconds); }
@@ -102,7 +104,12 @@ namespace UnityEngine
 			MethodInfo m = Method(mb.GetType(), name);
 			if (m == null) return null;
 			try { return m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { arg }); }
-			catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); return null; }
+			catch (TargetInvocationException e)
+			{
+				if (Host.throwErrors) ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+				Debug.LogError(e.InnerException);
+				return null;
+			}
 		}
 		internal static void Broadcast(string name, object arg)
 		{
@@ -153,11 +160,11 @@ namespace UnityEngine
 			Time.Advance(seconds);
 			foreach (MonoBehaviour mb in Behaviours().ToArray())
 				if (Live(mb) && !mb.started) { mb.started = true; Call(mb, "Start", null); }
-			foreach (MonoBehaviour mb in Behaviours().ToArray()) if (Live(mb)) Call(mb, "FixedUpdate", null);
-			foreach (MonoBehaviour mb in Behaviours().ToArray()) if (Live(mb)) Call(mb, "Update", null);
+			foreach (MonoBehaviour mb in Behaviours().ToArray()) if (Live(mb) && mb.started) Call(mb, "FixedUpdate", null);
+			foreach (MonoBehaviour mb in Behaviours().ToArray()) if (Live(mb) && mb.started) Call(mb, "Update", null);
 			RunInvokes();
 			ResumeCoroutines(false);
-			foreach (MonoBehaviour mb in Behaviours().ToArray()) if (Live(mb)) Call(mb, "LateUpdate", null);
+			foreach (MonoBehaviour mb in Behaviours().ToArray()) if (Live(mb) && mb.started) Call(mb, "LateUpdate", null);
 			ResumeCoroutines(true);
 			EndOfFrame();
 			Input.EndFrame();
@@ -336,13 +343,14 @@ namespace UnityEngine
 		{
 			if (value == null) return null;
 			if (value is Object o) return map.TryGetValue(o, out object m) ? m : value;
-			if (value is Array arr && typeof(Object).IsAssignableFrom(arr.GetType().GetElementType()))
+			// Serialized arrays and lists are copied, as the engine does; Object entries are remapped.
+			if (value is Array arr)
 			{
 				var copy = (Array)arr.Clone();
 				for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(copy.GetValue(i), map), i);
 				return copy;
 			}
-			if (value is IList list && value.GetType().IsGenericType && typeof(Object).IsAssignableFrom(value.GetType().GetGenericArguments()[0]))
+			if (value is IList list && value.GetType().IsGenericType)
 			{
 				var copy = (IList)Activator.CreateInstance(value.GetType());
 				foreach (object x in list) copy.Add(Remap(x, map));
