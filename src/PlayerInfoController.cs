@@ -79,7 +79,7 @@ public class PlayerInfoController : MonoBehaviour {
 		mInput.value = Settings.playerName;
 		// While the name is still the placeholder, the input hint tween plays until a name is
 		// submitted.
-		if(Settings.playerName == "Enter You Name") {
+		if(Settings.playerName == "Enter you name") {
 			mInputAction.enabled = true;
 		}
 	}
