@@ -16,13 +16,13 @@ public class EscapeCarInfo : MonoBehaviour {
 		carTransform = transform;
 	}
 
-	void Start()
-	{
-		Init();
-	}
-
 	void Update()
 	{
+		// The level places the car after its Start, so its place is first found here.
+		if (curPoint == 0)
+		{
+			Init();
+		}
 		Vector3 cur = mapInfo.getWayPoint(curPoint);
 		Vector3 next = mapInfo.getWayPoint(nextPoint);
 		Vector3 position = carTransform.position;

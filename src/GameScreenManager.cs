@@ -640,6 +640,8 @@ public class GameScreenManager : MonoBehaviour {
         }
         isGameOver = true;
         isGameWin = isWinGame;
+        // The result buttons and the rate prompt or full-screen ad follow once the game UI has faded.
+        gameUITween.onFinished.Add(new EventDelegate(this, "ShowFullScreenAD"));
         gameUITween.ResetToBeginning();
         gameUITween.enabled = true;
         calcTask(isWinGame);
@@ -908,11 +910,15 @@ public class GameScreenManager : MonoBehaviour {
         {
             return;
         }
-        // Escape does nothing while the rate prompt is up or after game over. While either
-        // tutorial sits at the origin it goes to hideHelpGroup; otherwise it toggles settings.
+        // Escape does nothing while the rate prompt is up or after game over. While a tutorial
+        // sits at the origin it closes it as its own button does; otherwise it toggles settings.
         if (Input.GetKeyDown(KeyCode.Escape) && !GameState.Instance.isGameOver)
         {
-            if (isHelpGroupShowing())
+            if (CtrlTutorGroup.localPosition == Vector3.zero)
+            {
+                CtrlTutorButtonClick(CtrlTutorButton);
+            }
+            else if (isHelpGroupShowing())
             {
                 hideHelpGroup();
             }

@@ -48,9 +48,9 @@ public class GameScreenSettingManager : MonoBehaviour {
         UIEventListener.SpecialGet(soundButton).onPress = soundBarScrollMove;
         UIEventListener.SpecialGet(CameraChange).onPress = CameraChangePress;
 
-        UIEventListener.Get(backButton).onClick = RetryButtonClick;
+        UIEventListener.Get(backButton).onClick = ContinueButtonClick;
         UIEventListener.Get(homeButton).onClick = homeButtonClick;
-        UIEventListener.Get(retryButton).onClick = ContinueButtonClick;
+        UIEventListener.Get(retryButton).onClick = RetryButtonClick;
 
         if (userCtrlInput == null)
         {
@@ -285,7 +285,10 @@ public class GameScreenSettingManager : MonoBehaviour {
         RightIcon.transform.localPosition = RightIconPosition;
 
         // The cast relies on the digit order of the item names matching the CarControlKind values.
-        userCtrlInput.setCarControlState((CarControlKind)getButtonIndex(root.name));
+        // The choice is kept for the mode it was made in, the same split init reads.
+        int kind = getButtonIndex(root.name);
+        if (GameState.Instance.gameModel == GameModel.racingRank || GameState.Instance.gameModel == GameModel.racingRound) Settings.carCtrlKindRace = kind; else Settings.carCtrlKindFight = kind;
+        userCtrlInput.setCarControlState((CarControlKind)kind);
     }
     /// <summary>
     /// Index overload with the same fallback to item 0 for out-of-range values.

@@ -142,6 +142,9 @@ public class RacingGameDataCreater : MonoBehaviour
 	Vector3 tmp;
 	void LateUpdate ()
 	{
+		if (isSavingRacingGame) {
+			return;
+		}
 		tmp=racingPlayerSmallMapInfo.getPlayerPosition();
 		mapPath.setPlayerState(currentWaypoint);
 		RacingMap.localPosition = new Vector3(-tmp.x, -400, tmp.y);
@@ -519,7 +522,7 @@ public class RacingGameDataCreater : MonoBehaviour
 			stringBuilder.Append("\n");
 			stringBuilder.Append(GameTime);
 			stringBuilder.Append("\n");
-			Util.SaveStringBuilderToResouce(stringBuilder, fileName);
+			Util.SaveStringBuilderToResouce(stringBuilder, "GameData/" + fileName);
 			
 			
 			float len=0;
@@ -865,7 +868,7 @@ public class RacingGameDataCreater : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The name has the form "AICar", one letter and a number. F adds POLICECARNUM and T adds
+	/// The name has the form "AICar", one letter and a number. F or K adds POLICECARNUM and T adds
 	/// SPORTCARNUM + POLICECARNUM. Any name not starting with "AICar" gives -1, which marks the
 	/// player.
 	/// </summary>
@@ -877,7 +880,7 @@ public class RacingGameDataCreater : MonoBehaviour
 			return -1;
 		}
 
-		if (str[5] == 'F') {
+		if (str[5] == 'F' || str[5] == 'K') {
 			carId += GlobalDefine.POLICECARNUM;
 		}else if (str[5] == 'T') {
 			carId += GlobalDefine.SPORTCARNUM + GlobalDefine.POLICECARNUM;

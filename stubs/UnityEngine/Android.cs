@@ -42,11 +42,11 @@ namespace UnityEngine
 		public readonly Dictionary<int, string> notifications = new Dictionary<int, string>();
 		public readonly List<string> events = new List<string>();
 		public bool netAvailable = true;
-		public int moreGamesShown;
+		public int moreGamesShown, fullScreenShown, ratingShown;
 
 		static string StopFile { get { return Path.Combine(PlayerPrefs.folder, "laststop.txt"); } }
 		internal static void Stopped() { Directory.CreateDirectory(PlayerPrefs.folder); File.WriteAllText(StopFile, DateTime.UtcNow.Ticks.ToString()); }
-		public void Reset() { billingRequests.Clear(); notifications.Clear(); events.Clear(); netAvailable = true; moreGamesShown = 0; }
+		public void Reset() { billingRequests.Clear(); notifications.Clear(); events.Clear(); netAvailable = true; moreGamesShown = fullScreenShown = ratingShown = 0; }
 
 		public void internalCreateBilling() { }
 		public void internalBilling(int id) { billingRequests.Add(id); }
@@ -59,8 +59,9 @@ namespace UnityEngine
 		public bool internalGetIsMultiTouch() { return true; }
 		public void internalShowFeatureView() { }
 		public void internalHideFeatureView() { }
-		public void internalShowFullScreenSmall() { }
+		public void internalShowFullScreenSmall() { fullScreenShown++; }
 		public void internalMoreGames() { moreGamesShown++; }
+		public void internalRating() { ratingShown++; }
 		public void internalShowUnityAds() { GameObject.Find("Platform")?.SendMessage("setVideoAdsNone"); }
 		public void flurryLogEventMap(string title, string name, string value) { events.Add(title + ":" + name + "=" + value); }
 		public void internalSetNotification(int id, long delayMs, string title, string text) { notifications[id] = delayMs + " " + title + ": " + text; }
