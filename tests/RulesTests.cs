@@ -39,4 +39,31 @@ public class RulesTests
 		var wp = new GameObject("wp").transform;
 		Assert.Equal(20012f, MyMathf.CalcRankPoint(30, 28, new Vector3(12, 0, 5), wp), 3);
 	}
+
+	[Fact]
+	public void DistanceRandomPicksWaypointsBetweenItsLimitsAndAwayFromReservedOnes()
+	{
+		MapInfo map = LevelScene.Build(0).map;
+		var player = new GameObject("player").transform;
+		player.position = map.getWayPoint(1);
+		var pick = new DistanceRandom(map, 300, player);
+		pick.init();
+		var seen = new HashSet<int>();
+		for (int i = 0; i < 60; i++) seen.Add(pick.getFoundWayIndex());
+		Assert.Equal(new HashSet<int> { 3, 4, 8, 9 }, seen);
+
+		int state = pick.flushUsedState(map.getWayPoint(3));
+		for (int i = 0; i < 30; i++) Assert.Contains(pick.getFoundWayIndex(), new[] { 8, 9 });
+		pick.removeUsedState(state);
+		seen.Clear();
+		for (int i = 0; i < 60; i++) seen.Add(pick.getFoundWayIndex());
+		Assert.Contains(3, seen);
+
+		// Nothing far enough even after the far limit widens for good: the first waypoint.
+		player.position = Vector3.zero;
+		var none = new DistanceRandom(map, 400, player);
+		none.init();
+		Assert.Equal(1, none.getFoundWayIndex());
+		Assert.Equal(10000, GlobalDefine.MaxFarFlushDistance);
+	}
 }
