@@ -121,7 +121,8 @@ public class GameState : MonoBehaviour {
     }	
 	void Update () {
 		updateGameTime();
-		UpGradeAndFixTimeManager.getInstance().update();
+		// Timers complete in the scenes that hold the AudioManager their completion plays on, not while loading.
+		if (AudioManager.instance != null) UpGradeAndFixTimeManager.getInstance().update();
 	}
 	
 	private float curOnLineTime = 0f;

@@ -1,113 +1,25 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 /// <summary>Buying, repairs, part and weapon upgrades and their timers, driven through the menus.</summary>
 public class EconomyTests
 {
-	static UIScreenManager screens;
-	static CarWeaponManager cars;
-	static HintWindowManager hint;
-	static ShopPanelManager shop;
-
-	/// <summary>A start of the program as example/Program.cs does it, with saved progress in folder
-	/// (a new one when null); the main scene's AudioManager stands here from the start.</summary>
-	static void Launch(string folder = null)
-	{
-		if (folder == null) World.Fresh();
-		else { Host.Reset(); PlayerPrefs.folder = folder; }
-		World.ResetStatics(World.ProgramStatics);
-		screens = null;
-		Build<AudioManager>("AudioManager", new (string, object)[0]).gameObject.SetActive(true);
-		GameState state = GameState.Instance;
-		new GameObject("ReadDataManager").AddComponent<ReadDataManager>();
-		Platform platform = Platform.Instance;
-	}
-
 	/// <summary>A returning player: tutorials done, coins as given.</summary>
 	static void Player(int coins)
 	{
-		Settings.setNoNeetTutorPartOne();
-		Settings.setNoNeetTutorPartOneHalf();
-		Settings.setNoNeetTutorPartTwo();
+		MenuScene.Tutored();
 		Settings.addCoinCnt(coins - Settings.getCointCnt());
 	}
 
-	static T Build<T>(string name, (string, object)[] wires, params (string, int)[] sizes) where T : MonoBehaviour
+	/// <summary>The garage, opened by the main screen's garage button (on car 0).</summary>
+	static UIUpgradeCarScreenManager Garage(MenuScene m)
 	{
-		var go = new GameObject(name);
-		go.SetActive(false);
-		T c = go.AddComponent<T>();
-		World.Wire(c, wires);
-		World.AutoWire(c, sizes);
-		foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public))
-			if (f.FieldType.IsGenericType && f.GetValue(c) == null) f.SetValue(c, Activator.CreateInstance(f.FieldType));
-		return c;
-	}
-	static void Tween<T>(params Component[] on) where T : Component { foreach (Component c in on) c.gameObject.AddComponent<T>(); }
-	static T Hidden<T>() where T : Component { var go = new GameObject(typeof(T).Name); go.SetActive(false); return go.AddComponent<T>(); }
-
-	/// <summary>The menu scene's shared parts, made once per start: window stack, garage models, hint pop-up, store.</summary>
-	static void MenuScene()
-	{
-		if (screens != null) return;
-		screens = new GameObject("UI Root").AddComponent<UIScreenManager>();
-		cars = Build<CarWeaponManager>("Garage", new (string, object)[0], ("carModels", 12), ("weaponModels", 6));
-		cars.gameObject.SetActive(true);
-		hint = Build<HintWindowManager>("HintWindow", new (string, object)[] { ("screenManager", screens) });
-		Tween<TweenScale>(hint);
-		hint.gameObject.SetActive(true);
-		shop = Build<ShopPanelManager>("ShopPanel", new (string, object)[] { ("screenManager", screens), ("showWindowManager", Hidden<ShowWindowManager>()) });
-		shop.notifyActions = new List<UITweener> { World.Child(shop.gameObject, "n0").AddComponent<TweenScale>(), World.Child(shop.gameObject, "n1").AddComponent<TweenScale>() };
-	}
-
-	/// <summary>The choose-car screen, opened (as the mode select screen does) on the first car.</summary>
-	static UIChooseCarScreenManager ChooseCarScreen()
-	{
-		MenuScene();
-		var s = Build<UIChooseCarScreenManager>("ChooseCarScreen", new (string, object)[] { ("screenManager", screens), ("carWeaponManager", cars),
-				("ShopPanel", shop.gameObject), ("animotionManager", Hidden<CCScreenAnimotionManager>()) },
-			("Attributions", 8), ("atrributionInfo", 4), ("selectButtons", 8), ("selectButtonsSprite", 8), ("selectCarNames", 8),
-			("AttributionSigns", 4), ("needFixShiningSign", 8), ("carSuos", 8), ("carNameLabels", 8));
-		// Each repair bar sits in a frame widget.
-		for (int i = 0; i < 5; i++) s.fixProcess.Add(World.Child(World.Child(s.gameObject, "bar" + i).AddComponent<UIWidget>().gameObject, "fix" + i).AddComponent<UISprite>());
-		Tween<TweenScale>(s.equipState);
-		Tween<TweenPosition>(s.weaponButton.transform, s.carButton.transform);
-		screens.addWinStatk(WindowKind.chooseCarScreen);
-		s.gameObject.SetActive(true);
+		World.Click(m.main.garageButton);
 		Host.RunFrame();
-		return s;
-	}
-
-	/// <summary>The garage with its car and weapon upgrade windows, opened (as the main screen's
-	/// garage button does) on car 0.</summary>
-	static UIUpgradeCarScreenManager GarageScreen()
-	{
-		MenuScene();
-		var cc = Build<CCScreenAnimotionManager>("UpgradeBg", new (string, object)[0]);
-		Tween<TweenPosition>(cc.DownUI.transform, cc.CarBody0.transform, cc.CarBody1.transform, cc.CarBody2.transform, cc.weaponButton.transform, cc.carButton.transform);
-		cc.gameObject.SetActive(true);
-		var g = Build<UIUpgradeCarScreenManager>("UpgradeScreen", new (string, object)[] { ("screenManager", screens), ("carWeaponManager", cars),
-				("animotionManager", cc), ("MainScreenManager", Hidden<UIMainScreenManager>()) },
-			("Attributions", 8), ("atrributionInfo", 4), ("AttributionSigns", 4), ("selectButtons", 6), ("selectButtonsSprite", 6),
-			("maxSign", 6), ("carSuos", 6), ("carNameLabels", 6));
-		Tween<TweenScale>(g.equipState);
-		foreach (GameObject b in g.selectButtons) b.AddComponent<UISprite>();
-		var common = new (string, object)[] { ("screenManager", screens), ("ccScreenManager", cc), ("shopPanel", shop.gameObject), ("upGradeScreenManager", g) };
-		var cw = Build<CarUpgradeWindowManager>("CarUpgradeWindow", common, ("levelList", 6));
-		var ww = Build<WeaponUpgradeWindowmanager>("WeaponUpgradeWindow", common.Append(("shopPanelManager", shop)).ToArray(),
-			("levelList", 8), ("process", 4), ("processLable", 4), ("plusNumLabel", 4));
-		Tween<TweenPosition>(cw.leftPart, cw.rightPart, cw.OrStateSign.transform, cw.UpgradingSign.transform, ww.leftPart, ww.rightPart, ww.OrStateSign.transform, ww.UpgradingSign.transform);
-		World.Wire(g, ("carUpgradeWindow", cw.gameObject), ("weaponUpgradeWindow", ww.gameObject));
-		screens.addWinStatk(WindowKind.upgradeScreen);
-		g.gameObject.SetActive(true);
-		g.init(0);
-		Host.RunFrame();
-		return g;
+		return m.garage;
 	}
 
 	static void Buy(GameObject buyButton, GameObject yes)
@@ -119,15 +31,14 @@ public class EconomyTests
 	[Fact]
 	public void BuyCarAndWeaponOnChooseCarScreen()
 	{
-		Launch();
-		Player(10000);
-		var s = ChooseCarScreen();
+		var m = MenuScene.Launch(progress: () => Player(10000));
+		var s = m.OpenChooseCar();
 		World.Click(s.selectButtons[2]);
 		Assert.Equal("Buy", s.startStateLabel.text);
 		Buy(s.startGame, s.buyWindowButtonYes);
 		// Car 2 costs 12000: the money panel opens over the buy window and nothing is taken.
 		Assert.True(s.MoneyPanel.activeSelf);
-		Assert.Equal(WindowKind.moneyWindow, screens.winStackPeek());
+		Assert.Equal(WindowKind.moneyWindow, m.screens.winStackPeek());
 		Assert.False(Settings.isGotCar(2));
 		Assert.Equal(10000, Settings.getCointCnt());
 		World.Click(s.buyWindowButtonNo);
@@ -151,9 +62,8 @@ public class EconomyTests
 	[Fact]
 	public void BuyCarAndWeaponInGarage()
 	{
-		Launch();
-		Player(20000);
-		var g = GarageScreen();
+		var m = MenuScene.Launch(progress: () => Player(20000));
+		var g = Garage(m);
 		World.Click(g.selectButtons[1]);
 		Assert.Equal("Buy", g.BuyButtonLabel.text);
 		Buy(g.upgradeButton, g.buyWindowButtonYes);
@@ -166,11 +76,11 @@ public class EconomyTests
 		World.Click(g.selectButtons[1]);
 		World.Click(g.upgradeButton);
 		// The double machine gun needs the single one at full level.
-		Assert.Equal("Need Single Machine Gun Full Level!", hint.label.text);
-		Assert.Equal(WindowKind.HintGroup, screens.winStackPeek());
+		Assert.Equal("Need Single Machine Gun Full Level!", m.hint.label.text);
+		Assert.Equal(WindowKind.HintGroup, m.screens.winStackPeek());
 		Assert.False(g.buyWindowPanel.activeSelf);
 		Assert.Equal(-1, Settings.weaponLevel[1]);
-		World.Click(hint.button);
+		World.Click(m.hint.button);
 
 		Settings.weaponLevel[0] = GlobalDefine.WEAPONMAXUPGRADETIME;
 		Buy(g.upgradeButton, g.buyWindowButtonYes);
@@ -182,10 +92,9 @@ public class EconomyTests
 	[Fact]
 	public void RepairCarWithCoinsOnTimerOrWithTools()
 	{
-		Launch();
-		Player(1000);
-		Settings.carFixLevel[0] = 1;	// worn down by rounds
-		var s = ChooseCarScreen();
+		// Car 0 worn down by rounds.
+		var m = MenuScene.Launch(progress: () => { Player(1000); Settings.carFixLevel[0] = 1; });
+		var s = m.OpenChooseCar();
 		CarAttribution car = AttributionInfo.carAttributions[0];
 		Assert.True(s.moneyFixState.activeSelf);
 		Assert.Equal(car.fixPrice.ToString(), s.coinNumLabel.text);
@@ -206,9 +115,9 @@ public class EconomyTests
 		// The repair runs; without repair tools the store opens on them.
 		World.Click(s.startGame);
 		Assert.True(s.ShopPanel.activeSelf);
-		Assert.Equal(WindowKind.storeWindow, screens.winStackPeek());
+		Assert.Equal(WindowKind.storeWindow, m.screens.winStackPeek());
 		Assert.Equal(1, Settings.carFixLevel[0]);
-		World.Click(shop.BackButton);
+		World.Click(m.shop.BackButton);
 
 		Settings.addFixToolCnt(1);
 		World.Click(s.startGame);
@@ -225,10 +134,8 @@ public class EconomyTests
 	[Fact]
 	public void UpgradeCarPartsWithCoinsOnTimerOrWithTools()
 	{
-		Launch();
-		Player(5000);
-		Settings.carGradeInfo[0].eletricGrade = GlobalDefine.MaxCarPartUpgradeLevel - 1;
-		var g = GarageScreen();
+		var m = MenuScene.Launch(progress: () => { Player(5000); Settings.carGradeInfo[0].eletricGrade = GlobalDefine.MaxCarPartUpgradeLevel - 1; });
+		var g = Garage(m);
 		var w = g.carUpgradeWindow.GetComponent<CarUpgradeWindowManager>();
 		CarUpgradeAttribution row0 = AttributionInfo.carUpgradeAttrs[0];
 		double speed = GameData.getCarInfo(0).speed, hp = GameData.getCarInfo(0).HP;
@@ -261,9 +168,9 @@ public class EconomyTests
 		// No upgrade tools: the store opens on the upgrade tools.
 		World.Click(w.toolBuyButton);
 		Assert.True(w.shopPanel.activeSelf);
-		Assert.Equal(WindowKind.storeWindow, screens.winStackPeek());
+		Assert.Equal(WindowKind.storeWindow, m.screens.winStackPeek());
 		Assert.Equal(GlobalDefine.MaxCarPartUpgradeLevel - 1, Settings.carGradeInfo[0].eletricGrade);
-		World.Click(shop.BackButton);
+		World.Click(m.shop.BackButton);
 		Settings.addUpGradeToolCnt(10);
 		World.Click(w.toolBuyButton);
 		// Level 6 is the top: no more buying.
@@ -275,9 +182,8 @@ public class EconomyTests
 	[Fact]
 	public void UpgradeWeaponWithCoinsOnTimerOrWithTools()
 	{
-		Launch();
-		Player(1000);
-		var g = GarageScreen();
+		var m = MenuScene.Launch(progress: () => Player(1000));
+		var g = Garage(m);
 		var w = g.weaponUpgradeWindow.GetComponent<WeaponUpgradeWindowmanager>();
 		WeaponUpGradeInfo row0 = AttributionInfo.weaponUpGradeInfos[0];
 		float damage = new WeaponInfo(AttributionInfo.weaponAttributions[0], 0).attackDamage;
@@ -304,7 +210,7 @@ public class EconomyTests
 		World.Click(w.buyButton);
 		// Too few coins: the money panel opens.
 		Assert.True(g.MoneyPanel.activeSelf);
-		Assert.Equal(WindowKind.moneyWindow, screens.winStackPeek());
+		Assert.Equal(WindowKind.moneyWindow, m.screens.winStackPeek());
 		Assert.False(w.toolBuyButton.activeSelf);
 
 		Settings.weaponLevel[0] = GlobalDefine.WEAPONMAXUPGRADETIME - 1;
@@ -323,11 +229,9 @@ public class EconomyTests
 	[Fact]
 	public void TimersCompleteAfterRestartEarliestFirstAndNotifyOnQuit()
 	{
-		Launch();
+		var m = MenuScene.Launch(progress: () => { Player(5000); Settings.carFixLevel[0] = 1; });
 		string folder = PlayerPrefs.folder;
-		Player(5000);
-		Settings.carFixLevel[0] = 1;
-		var g = GarageScreen();
+		var g = Garage(m);
 		World.Click(g.weaponButton);
 		World.Click(g.upgradeButton);
 		World.Click(g.weaponUpgradeWindow.GetComponent<WeaponUpgradeWindowmanager>().buyButton);
@@ -336,7 +240,7 @@ public class EconomyTests
 		World.Click(g.carButton);
 		World.Click(g.upgradeButton);
 		World.Click(g.carUpgradeWindow.GetComponent<CarUpgradeWindowManager>().buyButton);
-		World.Click(ChooseCarScreen().startGame);
+		World.Click(m.OpenChooseCar().startGame);
 		int now = Settings.onLineTime;
 		int weapon = Settings.weaponUpgradeLeftTime[0] - now, engine = Settings.carGradeInfo[0].engineLeftTime - now, repair = Settings.carFixLeftTime[0] - now;
 		Assert.True(weapon < engine && engine < repair);
@@ -350,7 +254,7 @@ public class EconomyTests
 
 		// Back after engine + 10 seconds off-line: both upgrades are due, the repair is not.
 		File.WriteAllText(Path.Combine(folder, "laststop.txt"), (DateTime.UtcNow.Ticks - (engine + 10) * TimeSpan.TicksPerSecond).ToString());
-		Launch(folder);
+		MenuScene.Launch(folder);
 		Host.RunFrame();
 		Assert.Equal(1, Settings.weaponLevel[0]);
 		Assert.Equal(1, Settings.carGradeInfo[0].engineGrade);

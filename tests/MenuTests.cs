@@ -1,122 +1,15 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
 /// <summary>Start-up, saved progress and the menu screens, driven as a player would.</summary>
 public class MenuTests
 {
-	class Menu
-	{
-		public string dir;
-		public UIScreenManager stack;
-		public CarWeaponManager garage;
-		public UIMainScreenManager main;
-		public UILevelSelectScreenManager levels;
-		public UIModelScreenManager modes;
-		public UIChooseCarScreenManager choose;
-		public UIUpgradeCarScreenManager upgrade;
-	}
-
 	/// <summary>A returning player (tutorials done) starts the program with the progress prepare sets, and the main scene loads.</summary>
-	static Menu OpenMenu(Action prepare = null)
+	static MenuScene OpenMenu(Action prepare = null)
 	{
-		string dir = World.Fresh();
-		World.Launch(dir);
-		Settings.setNoNeetTutorPartOne();
-		Settings.setNoNeetTutorPartOneHalf();
-		Settings.setNoNeetTutorPartTwo();
-		prepare?.Invoke();
-		Menu m = MainScene();
-		m.dir = dir;
-		return m;
-	}
-
-	/// <summary>
-	/// The main scene: its UI root holds the main screen (active) and the level select, level, choose-car and
-	/// garage screens (inactive) beside the window stack, the garage models and the audio manager; one frame runs.
-	/// </summary>
-	static Menu MainScene()
-	{
-		var root = new GameObject("UI Root");
-		root.SetActive(false);
-		var m = new Menu();
-		World.AutoWire(World.Child(root, "AudioManager").AddComponent<AudioManager>(), ("SoundAlert", 0));
-		m.stack = World.Child(root, "UIScreenManager").AddComponent<UIScreenManager>();
-		m.garage = World.AutoWire(World.Child(root, "CarWeaponManager").AddComponent<CarWeaponManager>(), ("carModels", 12), ("weaponModels", 6));
-		m.main = World.Child(root, "MainScreen").AddComponent<UIMainScreenManager>();
-		m.levels = Inactive<UILevelSelectScreenManager>(root, "LevelSelectScreen");
-		m.modes = Inactive<UIModelScreenManager>(root, "GameModelSelectScreen");
-		m.choose = Inactive<UIChooseCarScreenManager>(root, "ChooseCarScreen");
-		m.upgrade = Inactive<UIUpgradeCarScreenManager>(root, "UpgradeScreen");
-
-		World.Wire(m.main, ("screenManager", m.stack), ("carManager", m.garage),
-			("levelSelectScreen", m.levels.gameObject), ("upgradeCarScreen", m.upgrade.gameObject));
-		World.AutoWire(m.main, ("Attributions", 8), ("atrributionInfo", 4), ("jumpAction", 0));
-
-		World.Wire(m.levels, ("jumpAction", new List<UITweener>()), ("screenManager", m.stack),
-			("mainScreen", m.main.gameObject), ("gameModelSelectScreen", m.modes.gameObject));
-		World.AutoWire(m.levels, ("levelButtons", 4), ("LevelLock", 4), ("Points", 4), ("Lines", 4), ("kuosan", 4), ("stageMedalNum", 4));
-		for (int i = 0; i < 4; i++)
-		{
-			m.levels.levelButtons[i].name = "Level" + (i + 1);
-			m.levels.levelButtons[i].AddComponent<UITexture>();
-			m.levels.Points[i].AddComponent<UISprite>();
-		}
-
-		World.Wire(m.modes, ("screenManager", m.stack), ("levelSelectScreen", m.levels.gameObject), ("chooseCarScreen", m.choose.gameObject));
-		World.AutoWire(m.modes, ("levelButtons", Settings.EachChangjingLevelCnt), ("levelLocks", Settings.EachChangjingLevelCnt));
-
-		World.Wire(m.choose, ("jumpAction", new List<UITweener>()), ("screenManager", m.stack), ("carWeaponManager", m.garage),
-			("gameModelSelectScreen", m.modes.gameObject), ("animotionManager", World.Child(root, "ChooseCarAnimation").AddComponent<CCScreenAnimotionManager>()));
-		// Repair bars sit under a bar frame each.
-		var bars = new List<UISprite>();
-		for (int i = 0; i < 5; i++) bars.Add(World.Child(World.Child(m.choose.gameObject, "fixBar" + i).AddComponent<UIWidget>().gameObject, "fix").AddComponent<UISprite>());
-		World.Wire(m.choose, ("fixProcess", bars));
-		World.AutoWire(m.choose, ("Attributions", 8), ("atrributionInfo", 4), ("selectButtons", 8), ("selectButtonsSprite", 8), ("selectCarNames", 8),
-			("AttributionSigns", 4), ("needFixShiningSign", 8), ("carSuos", 8), ("carNameLabels", 8));
-		m.choose.weaponButton.AddComponent<TweenPosition>();
-		m.choose.carButton.AddComponent<TweenPosition>();
-		m.choose.equipState.gameObject.AddComponent<TweenScale>();
-		PageAnimation(m.choose.animotionManager, m.choose.weaponButton, m.choose.carButton);
-
-		World.Wire(m.upgrade, ("jumpAction", new List<UITweener>()), ("screenManager", m.stack), ("carWeaponManager", m.garage),
-			("mainScreen", m.main.gameObject), ("MainScreenManager", m.main), ("animotionManager", World.Child(root, "UpgradeAnimation").AddComponent<CCScreenAnimotionManager>()));
-		World.AutoWire(m.upgrade, ("Attributions", 8), ("atrributionInfo", 4), ("AttributionSigns", 4), ("selectButtons", 6), ("selectButtonsSprite", 6),
-			("maxSign", 6), ("carSuos", 6), ("carNameLabels", 6));
-		foreach (GameObject b in m.upgrade.selectButtons) b.AddComponent<UIWidget>();
-		m.upgrade.weaponButton.AddComponent<TweenPosition>();
-		m.upgrade.carButton.AddComponent<TweenPosition>();
-		m.upgrade.equipState.gameObject.AddComponent<TweenScale>();
-		PageAnimation(m.upgrade.animotionManager, m.upgrade.weaponButton, m.upgrade.carButton);
-
-		root.SetActive(true);
-		Host.RunFrame();
-		return m;
-	}
-
-	/// <summary>A page animation that slides the screen's page buttons and its own parts, each with a tween.</summary>
-	static void PageAnimation(CCScreenAnimotionManager anim, GameObject weaponButton, GameObject carButton)
-	{
-		World.AutoWire(World.Wire(anim, ("weaponButton", weaponButton), ("carButton", carButton)));
-		foreach (GameObject g in new[] { anim.DownUI, anim.CarBody0, anim.CarBody1, anim.CarBody2 }) g.AddComponent<TweenPosition>();
-	}
-
-	static T Inactive<T>(GameObject root, string name) where T : MonoBehaviour
-	{
-		GameObject go = World.Child(root, name);
-		go.SetActive(false);
-		return go.AddComponent<T>();
-	}
-
-	static void Escape()
-	{
-		Host.SetKey(KeyCode.Escape, true);
-		Host.RunFrame();
-		Host.SetKey(KeyCode.Escape, false);
+		return MenuScene.Launch(progress: () => { MenuScene.Tutored(); prepare?.Invoke(); });
 	}
 
 	[Fact]
@@ -175,7 +68,7 @@ public class MenuTests
 	[Fact]
 	public void MainScreenArrowsStepThroughTheCars()
 	{
-		Menu m = OpenMenu();
+		MenuScene m = OpenMenu();
 		GameObject left = m.main.leftArrow, right = m.main.rightArrow;
 		Assert.False(left.active);
 		Assert.True(right.active);
@@ -186,25 +79,25 @@ public class MenuTests
 		Assert.Equal(((int)info.HP).ToString(), m.main.atrributionInfo[2].text);
 		Assert.Equal(AttributionInfo.carAttributions[1].carLevel.ToString(), m.main.CarLevel.text);
 		Assert.True(left.active && right.active);
-		Assert.True(m.garage.carModels[1].active && !m.garage.carModels[0].active);
+		Assert.True(m.cars.carModels[1].active && !m.cars.carModels[0].active);
 		for (int i = 2; i < 12; i++) World.Click(right);
 		Assert.True(left.active);
 		Assert.False(right.active);
-		Assert.True(m.garage.carModels[11].active);
+		Assert.True(m.cars.carModels[11].active);
 		World.Click(left);
 		Assert.True(left.active && right.active);
-		Assert.True(m.garage.carModels[10].active);
+		Assert.True(m.cars.carModels[10].active);
 	}
 
 	[Fact]
 	public void LevelSelectOpensOnlyUnlockedStagesAndALevelOpensChooseCar()
 	{
 		// Three medals on level 11 clear stage 1, which opens stage 2.
-		Menu m = OpenMenu(() => Settings.setMedalCnt(10, 3));
+		MenuScene m = OpenMenu(() => Settings.setMedalCnt(10, 3));
 		World.Click(m.main.StartButton);
 		Assert.True(m.levels.gameObject.active);
 		Assert.False(m.main.gameObject.active);
-		Assert.Equal(WindowKind.levelSelectScreen, m.stack.winStackPeek());
+		Assert.Equal(WindowKind.levelSelectScreen, m.screens.winStackPeek());
 		Assert.Equal(new[] { false, false, true, true }, m.levels.LevelLock.Select(l => l.active));
 		// A locked stage: the first tap selects it, the second opens nothing.
 		World.Click(m.levels.levelButtons[2]);
@@ -215,7 +108,7 @@ public class MenuTests
 		World.Click(m.levels.levelButtons[1]);
 		Assert.Equal(2, GameState.Instance.changjingKind);
 		Assert.True(m.modes.gameObject.active);
-		Assert.Equal(WindowKind.gameModelSelectScreen, m.stack.winStackPeek());
+		Assert.Equal(WindowKind.gameModelSelectScreen, m.screens.winStackPeek());
 		// Stage 2 is new: its first two levels are open, the third is locked and does nothing.
 		Assert.Equal(new[] { false, false, true }, m.modes.levelLocks.Take(3).Select(l => l.active));
 		World.Click(m.modes.levelButtons[2]);
@@ -225,11 +118,11 @@ public class MenuTests
 		Assert.Equal(GameModel.escape, GameState.Instance.gameModel);
 		Assert.True(m.choose.gameObject.active);
 		Assert.False(m.modes.gameObject.active);
-		Assert.Equal(WindowKind.chooseCarScreen, m.stack.winStackPeek());
+		Assert.Equal(WindowKind.chooseCarScreen, m.screens.winStackPeek());
 	}
 
 	/// <summary>Main screen → stage 1 → its first level (a chase): the choose-car screen.</summary>
-	static void ToChooseCar(Menu m, int level)
+	static void ToChooseCar(MenuScene m, int level)
 	{
 		World.Click(m.main.StartButton);
 		World.Click(m.levels.levelButtons[0]);
@@ -239,11 +132,11 @@ public class MenuTests
 	[Fact]
 	public void ChooseCarAndWeaponThenStartTheLevel()
 	{
-		Menu m = OpenMenu(() => { Settings.addCar(2); Settings.addCar(9); Settings.carFixLevel[9] = 1; Settings.addWeapon(2); });
+		MenuScene m = OpenMenu(() => { Settings.addCar(2); Settings.addCar(9); Settings.carFixLevel[9] = 1; Settings.addWeapon(2); });
 		ToChooseCar(m, 0);
 		UIChooseCarScreenManager c = m.choose;
 		// Police cars then off-road cars in a chase; the last police car (0) is shown.
-		Assert.True(m.garage.carModels[0].active);
+		Assert.True(m.cars.carModels[0].active);
 		Assert.Equal("Start", c.startStateLabel.text);
 		// A car not owned asks to be bought instead of starting.
 		World.Click(c.selectButtons[1]);
@@ -253,7 +146,7 @@ public class MenuTests
 		World.Click(c.buyWindowButtonNo);
 		// An owned but broken car offers a repair instead.
 		World.Click(c.selectButtons[5]);
-		Assert.True(m.garage.carModels[9].active);
+		Assert.True(m.cars.carModels[9].active);
 		Assert.Equal("BROKEN", c.fixStateLabel.text);
 		Assert.True(c.moneyFixState.active);
 		Assert.False(c.weaponButton.active);
@@ -266,7 +159,7 @@ public class MenuTests
 		Assert.True(c.weaponButton.active);
 		World.Click(c.weaponButton);
 		World.Click(c.selectButtons[2]);
-		Assert.True(m.garage.weaponModels[2].active);
+		Assert.True(m.cars.weaponModels[2].active);
 		World.Click(c.startGame);
 		Assert.Equal(2, Settings.lastUsePoliceCarId);
 		Assert.Equal(2, Settings.lastUseWeaponId);
@@ -281,28 +174,28 @@ public class MenuTests
 	[Fact]
 	public void GarageBrowsesCarKindsAndWeaponsAndEquipsAWeapon()
 	{
-		Menu m = OpenMenu(() => Settings.addWeapon(2));
-		UIUpgradeCarScreenManager g = m.upgrade;
+		MenuScene m = OpenMenu(() => Settings.addWeapon(2));
+		UIUpgradeCarScreenManager g = m.garage;
 		World.Click(m.main.garageButton);
 		Assert.True(g.gameObject.active);
-		Assert.Equal(WindowKind.upgradeScreen, m.stack.winStackPeek());
+		Assert.Equal(WindowKind.upgradeScreen, m.screens.winStackPeek());
 		Assert.Equal("Upgrade", g.BuyButtonLabel.text);
 		World.Click(g.SportCarButton);
-		Assert.True(m.garage.carModels[5].active);
+		Assert.True(m.cars.carModels[5].active);
 		Assert.Equal(AttributionInfo.carAttributions[5].carLevel.ToString(), g.carLevel.text);
 		World.Click(g.selectButtons[2]);
-		Assert.True(m.garage.carModels[7].active);
+		Assert.True(m.cars.carModels[7].active);
 		Assert.Equal("Buy", g.BuyButtonLabel.text);
 		Assert.True(g.carSuos[2].enabled);
 		World.Click(g.OffRoadCarButton);
-		Assert.True(m.garage.carModels[9].active);
+		Assert.True(m.cars.carModels[9].active);
 		World.Click(g.PoliceCarButton);
-		Assert.True(m.garage.carModels[0].active);
+		Assert.True(m.cars.carModels[0].active);
 
 		World.Click(g.weaponButton);
 		// A weapon not owned cannot be equipped.
 		World.Click(g.selectButtons[1]);
-		Assert.True(m.garage.weaponModels[1].active);
+		Assert.True(m.cars.weaponModels[1].active);
 		Assert.False(g.equipButton.active);
 		World.Click(g.selectButtons[2]);
 		Assert.True(g.equipButton.active);
@@ -311,44 +204,44 @@ public class MenuTests
 		Assert.Equal((GunKind)2, GameState.Instance.weaponKind);
 		Assert.False(g.equipButton.active);
 		Host.Pause(true);
-		World.Launch(m.dir);
+		World.Launch(PlayerPrefs.folder);
 		Assert.Equal(2, Settings.geteEquipWeapon());
 	}
 
 	[Fact]
 	public void BackAndEscapeCloseTheTopWindowOnly()
 	{
-		Menu m = OpenMenu();
+		MenuScene m = OpenMenu();
 		ToChooseCar(m, 0);
 		World.Click(m.choose.selectButtons[1]);
 		World.Click(m.choose.startGame);
-		Assert.Equal(WindowKind.buyWindow, m.stack.winStackPeek());
-		Escape();
+		Assert.Equal(WindowKind.buyWindow, m.screens.winStackPeek());
+		MenuScene.Escape();
 		Assert.False(m.choose.buyWindowPanel.active);
 		Assert.True(m.choose.gameObject.active);
-		Escape();
+		MenuScene.Escape();
 		Assert.False(m.choose.gameObject.active);
 		Assert.True(m.modes.gameObject.active);
-		Escape();
+		MenuScene.Escape();
 		Assert.True(m.levels.gameObject.active);
 		Assert.False(m.modes.gameObject.active);
-		Escape();
+		MenuScene.Escape();
 		Assert.True(m.main.gameObject.active);
 		Assert.False(m.levels.gameObject.active);
 		// The garage's Back button returns to the main screen showing the garage's car.
 		World.Click(m.main.garageButton);
-		World.Click(m.upgrade.SportCarButton);
-		World.Click(m.upgrade.backButton);
+		World.Click(m.garage.SportCarButton);
+		World.Click(m.garage.backButton);
 		Assert.True(m.main.gameObject.active);
-		Assert.False(m.upgrade.gameObject.active);
-		Assert.True(m.garage.carModels[5].active);
-		Assert.Equal((WindowKind)(-1), m.stack.winStackPeek());
+		Assert.False(m.garage.gameObject.active);
+		Assert.True(m.cars.carModels[5].active);
+		Assert.Equal((WindowKind)(-1), m.screens.winStackPeek());
 	}
 
 	[Fact]
 	public void AReturnFromALevelOpensTheScreenItNames()
 	{
-		Menu m = OpenMenu();
+		MenuScene m = OpenMenu();
 		// A launch is no return: GameState's jumpScreenKind starts at 1, yet the main screen stays.
 		Assert.True(m.main.gameObject.active);
 		Assert.False(m.levels.gameObject.active);
@@ -359,24 +252,24 @@ public class MenuTests
 			GameState.Instance.missionLevel = 0;
 			GameState.Instance.CarKind = 5;
 			GameState.Instance.jumpScreenKind = jump;
-			m = MainScene();
+			m = MenuScene.Build();
 			Assert.False(m.main.gameObject.active);
 			if (jump == 1)
 			{
 				Assert.True(m.modes.gameObject.active);
-				Assert.Equal(WindowKind.gameModelSelectScreen, m.stack.winStackPeek());
+				Assert.Equal(WindowKind.gameModelSelectScreen, m.screens.winStackPeek());
 			}
 			else if (jump == 3)
 			{
 				Assert.True(m.choose.gameObject.active);
 				Assert.Equal(1, GameState.Instance.missionLevel);
-				Assert.Equal(WindowKind.chooseCarScreen, m.stack.winStackPeek());
+				Assert.Equal(WindowKind.chooseCarScreen, m.screens.winStackPeek());
 			}
 			else
 			{
-				Assert.True(m.upgrade.gameObject.active);
-				Assert.True(m.garage.carModels[5].active);
-				Assert.Equal(WindowKind.upgradeScreen, m.stack.winStackPeek());
+				Assert.True(m.garage.gameObject.active);
+				Assert.True(m.cars.carModels[5].active);
+				Assert.Equal(WindowKind.upgradeScreen, m.screens.winStackPeek());
 			}
 		}
 	}

@@ -110,7 +110,7 @@ public class RaceTests
 		// The end line crossed after the first lap does not end the race.
 		Drive(s, 120, Road[0]);
 		Assert.False(GameState.Instance.isGameOver);
-		Assert.False(race.AICarCtrls.Any(ai => ai.isRacingCarFinished));
+		Assert.DoesNotContain(race.AICarCtrls, ai => ai.isRacingCarFinished);
 
 		Drive(s, 120, Lap().Skip(1).ToArray());
 		Assert.True(GameState.Instance.isGameOver);

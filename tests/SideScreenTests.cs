@@ -1,159 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 /// <summary>The shops and side screens of the main menu, each driven from its start as a player would.</summary>
 public class SideScreenTests
 {
-	/// <summary>The main scene's menu: the main screen and the windows it opens, which stay inactive until opened.</summary>
-	class Menu
-	{
-		public UIScreenManager screens;
-		public UIMainScreenManager main;
-		public ShopPanelManager shop;
-		public MoneyPanelManager money;
-		public HotSailScreenManager hotSale;
-		public DailyBonusManager daily;
-		public AchievePanelManager achieve;
-		public PlayerInfoController info;
-		public HintWindowManager hint;
-		public ShowWindowManager show;
-		public CarWeaponManager cars;
-		public VideoManager video;
-		public VideoGroupManager videoGroup;
-	}
-
-	/// <summary>
-	/// A program start on the saved progress of the current PlayerPrefs folder: the loading scene's
-	/// objects, then the main scene. The tutorials are done unless the progress given says otherwise.
-	/// </summary>
-	static Menu Launch(bool net = true, Action progress = null)
-	{
-		Host.Reset();
-		World.ResetStatics(World.ProgramStatics);
-		World.ResetStatics(typeof(MoneyPanelManager), typeof(HotSailScreenManager), typeof(VideoManager));
-		AndroidActivity.current.netAvailable = net;
-		GameState state = GameState.Instance;
-		new GameObject("ReadDataManager").AddComponent<ReadDataManager>();
-		new GameObject("Loading").AddComponent<UILoadingScreenManager>();
-		Platform platform = Platform.Instance;
-		Host.RunUntil(() => Application.loadedLevelName == UILoadingScreenManager.MainMenuName, 100);
-		(progress ?? Tutored)();
-
-		var m = new Menu();
-		m.screens = new GameObject("UIScreenManager").AddComponent<UIScreenManager>();
-		var cars = m.cars = Make<CarWeaponManager>("CarWeaponManager");
-		m.hint = Make<HintWindowManager>("HintWindow");
-		m.hint.gameObject.AddComponent<TweenScale>();
-		m.show = Make<ShowWindowManager>("ShowWindow");
-		m.main = Make<UIMainScreenManager>("MainScreen");
-		m.shop = Make<ShopPanelManager>("ShopPanel");
-		m.money = Make<MoneyPanelManager>("MoneyPanel");
-		m.hotSale = Make<HotSailScreenManager>("HotSailPanel");
-		m.daily = Make<DailyBonusManager>("DailyBonusPanel");
-		m.achieve = Make<AchievePanelManager>("AchievePanel");
-		m.info = Make<PlayerInfoController>("PlayerInfo");
-		m.videoGroup = Make<VideoGroupManager>("VideoRewardGroup");
-		m.video = Make<VideoManager>("VideoButton");
-		GameObject row = Host.CreatePrefab("AchieveItem");
-		var rowItem = row.AddComponent<AchieveItemManager>();
-
-		World.Wire(m.hint, ("screenManager", m.screens));
-		World.Wire(m.main, ("carManager", cars), ("screenManager", m.screens), ("ShopPanel", m.shop.gameObject), ("MoneyPanel", m.money.gameObject),
-			("HotSailPanel", m.hotSale.gameObject), ("DailyBonusPanel", m.daily.gameObject), ("AchievePanel", m.achieve.gameObject), ("playerInfoGroup", m.info.gameObject),
-			("levelSelectScreen", Make<Transform>("LevelSelectScreen").gameObject));
-		World.Wire(m.shop, ("screenManager", m.screens), ("MoneyPanel", m.money.gameObject), ("showWindowManager", m.show),
-			("notifyActions", new List<UITweener> { World.Child(m.shop.gameObject, "RepairNotify").AddComponent<TweenScale>(), World.Child(m.shop.gameObject, "UpgradeNotify").AddComponent<TweenScale>() }));
-		World.Wire(m.money, ("screenManager", m.screens));
-		World.Wire(m.hotSale, ("screenManager", m.screens), ("carManager", cars), ("MainScreen", m.main.gameObject), ("MoneyPanel", m.money.gameObject), ("showWindowManager", m.show));
-		World.Wire(m.daily, ("screenManager", m.screens));
-		World.Wire(m.achieve, ("ScreenManager", m.screens), ("mainScreenManager", m.main), ("MoneyPanel", m.money.gameObject), ("achieveItem", row));
-		World.Wire(m.info, ("screenManager", m.screens), ("mInputAction", InputHint(m.info.gameObject)));
-		World.Wire(m.videoGroup, ("screenManager", m.screens));
-		World.Wire(m.video, ("VideoRewardGroup", m.videoGroup.gameObject));
-		World.Wire(rowItem, ("FlashShiningAction", World.Child(row, "Flash").AddComponent<TweenScale>()));
-
-		Fill(Make<AudioManager>("AudioManager")).gameObject.SetActive(true);
-		var fly = Fill(Make<MoneyFlyAction>("MoneyFlyAction"), ("moneys", 1));
-		fly.moneys[0].gameObject.AddComponent<TweenAlpha>();
-		fly.moneys[0].gameObject.AddComponent<TweenScale>();
-		fly.moneys[0].gameObject.AddComponent<TweenPosition>();
-		fly.gameObject.SetActive(true);
-		Fill(cars, ("carModels", 12), ("weaponModels", 6)).gameObject.SetActive(true);
-		Fill(m.hint).gameObject.SetActive(true);
-		Fill(m.show);
-		var hide = m.show.ActionPart.gameObject.AddComponent<TweenScale>();
-		hide.tweenGroup = 1;
-		hide.enabled = false;
-		m.show.BlackBg.AddComponent<TweenAlpha>().enabled = false;
-		Fill(m.main, ("Attributions", 8), ("atrributionInfo", 4));
-		Hide(m.main.TutorBg2, m.main.TutorPanel, m.main.tutorSign, m.main.tutorSignGarage);
-		Fill(m.shop, ("toolButtons", 6), ("toolButtonValue", 6), ("vipButtons", 3), ("vipGiftButtons", 3), ("bagButtons", 3));
-		Fill(m.money, ("moneyButtons", 6), ("moneyButtonValue", 6));
-		for (int i = 0; i < 6; i++) m.money.moneyButtons[i].name = "Money" + (i + 1);
-		Fill(m.hotSale, ("Attributions", 8), ("atrributionInfo", 4));
-		Fill(m.daily);
-		Fill(m.achieve);
-		Fill(rowItem, ("lightStar", 5), ("darkStar", 5));
-		Fill(m.info, ("gameDataLabels", 7));
-		Fill(m.videoGroup);
-		Fill(m.video).gameObject.SetActive(true);
-		m.main.gameObject.SetActive(true);
-		Host.RunFrame();
-		return m;
-	}
-
-	/// <summary>Tutorial signs, hidden until a tutorial shows them.</summary>
-	static void Hide(params UIWidget[] signs) { foreach (UIWidget w in signs) w.enabled = false; }
-
-	static TweenAlpha InputHint(GameObject info)
-	{
-		var hint = World.Child(info, "InputHint").AddComponent<TweenAlpha>();
-		hint.enabled = false;
-		return hint;
-	}
-
-	/// <summary>A scene object with its component, inactive until the scene turns it on (its Awake waits for that).</summary>
-	static T Make<T>(string name) where T : Component
-	{
-		var go = new GameObject(name);
-		go.SetActive(false);
-		return go.AddComponent<T>();
-	}
-
-	/// <summary>Fills the inspector fields the scene wires to the object's own parts; lists not sized (tweens among them) are empty.</summary>
-	static T Fill<T>(T c, params (string field, int size)[] sizes) where T : Component
-	{
-		World.AutoWire(c, sizes);
-		foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public))
-			if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) && f.GetValue(c) == null)
-				f.SetValue(c, Activator.CreateInstance(f.FieldType));
-		return c;
-	}
-
-	static void Tutored()
-	{
-		Settings.setNoNeetTutorPartOne();
-		Settings.setNoNeetTutorPartOneHalf();
-		Settings.setNoNeetTutorPartTwo();
-	}
-
 	/// <summary>Quits (progress saved) and starts again on a later net day.</summary>
-	static Menu NextDay(Action progress = null)
+	static MenuScene NextDay(Action progress = null)
 	{
 		Host.Quit();
 		PlayerPrefs.SetInt(Settings.LastLoginDay, PlayerPrefs.GetInt(Settings.LastLoginDay) - 1);
-		return Launch(true, progress);
-	}
-
-	static void Escape()
-	{
-		Host.SetKey(KeyCode.Escape, true);
-		Host.RunFrame();
-		Host.SetKey(KeyCode.Escape, false);
+		return MenuScene.Launch(PlayerPrefs.folder, progress: progress);
 	}
 
 	static List<string> Events { get { return AndroidActivity.current.events; } }
@@ -161,8 +20,7 @@ public class SideScreenTests
 	[Fact]
 	public void StoreSellsToolsForCoinsAndGrantsBilledCardsAndBagsOnce()
 	{
-		World.Fresh();
-		Menu m = Launch();
+		MenuScene m = MenuScene.Launch();
 		World.Click(m.main.ShopButton);
 		Host.RunFrame();
 		Assert.True(m.shop.gameObject.activeSelf);
@@ -174,7 +32,7 @@ public class SideScreenTests
 		Assert.True(m.money.gameObject.activeSelf);
 		Assert.Equal(0, Settings.getFixToolCnt());
 		Assert.Equal(800, Settings.getCointCnt());
-		Escape();
+		MenuScene.Escape();
 		Assert.False(m.money.gameObject.activeSelf);
 
 		// A bag goes through billing, which answers unpaid: nothing is granted until the store pays.
@@ -220,7 +78,7 @@ public class SideScreenTests
 
 		// Each answer of the store is logged, the repeated one too.
 		Assert.Equal(new[] { "garage:car_unchain=SportCar3", "store:bag_buy=0", "store:bag_buy=0", "store:tools_buy=0", "store:tools_buy=1", "store:vip_buy=0" }, Events);
-		Escape();
+		MenuScene.Escape();
 		Assert.False(m.shop.gameObject.activeSelf);
 		Assert.Equal((WindowKind)(-1), m.screens.winStackPeek());
 	}
@@ -228,8 +86,7 @@ public class SideScreenTests
 	[Fact]
 	public void CoinShopSellsCoinPacksThroughBilling()
 	{
-		World.Fresh();
-		Menu m = Launch();
+		MenuScene m = MenuScene.Launch();
 		World.Click(m.main.MoneyButton);
 		Host.RunFrame();
 		Assert.Equal(WindowKind.moneyWindow, m.screens.winStackPeek());
@@ -256,8 +113,7 @@ public class SideScreenTests
 	[Fact]
 	public void HotSaleCountsDownAndItsPurchaseGivesCoinsAndCarNine()
 	{
-		World.Fresh();
-		Menu m = Launch();
+		MenuScene m = MenuScene.Launch();
 		World.Click(m.main.HotSailButton);
 		Host.RunFrame();
 		Assert.True(m.hotSale.gameObject.activeSelf);
@@ -290,10 +146,9 @@ public class SideScreenTests
 	[Fact]
 	public void HotSaleTimeGoesOnAcrossRestartsAndTheOfferClosesWhenItRunsOut()
 	{
-		World.Fresh();
-		Launch();
+		MenuScene.Launch();
 		Host.RunFrames(100, 1f);
-		Menu m = NextDay();
+		MenuScene m = NextDay();
 		// Quitting saved what was left; the time off line counts on from there.
 		Assert.Equal(172800 - 100, Settings.hoteSailLeftTime);
 		World.Click(m.main.HotSailButton);
@@ -311,8 +166,7 @@ public class SideScreenTests
 	[Fact]
 	public void DailyBonusGivesTheDaysRewardOncePerNetDay()
 	{
-		World.Fresh();
-		Menu m = Launch();
+		MenuScene m = MenuScene.Launch();
 		// On the first run it waits behind its lit button.
 		Assert.False(m.daily.gameObject.activeSelf);
 		Assert.True(m.main.DailyBonusShiningSign.activeSelf);
@@ -344,7 +198,7 @@ public class SideScreenTests
 
 		// Without net the button says so and the bonus stays due.
 		Host.Quit();
-		m = Launch(net: false);
+		m = MenuScene.Launch(PlayerPrefs.folder, net: false);
 		Assert.False(m.daily.gameObject.activeSelf);
 		World.Click(m.main.DailyBonusButton);
 		Assert.False(m.daily.gameObject.activeSelf);
@@ -354,10 +208,10 @@ public class SideScreenTests
 	}
 
 	/// <summary>Claims the bonus on n net days in a row (the first opened by its button if it did not open) and returns each day's coins.</summary>
-	static List<int> ClaimDays(int n)
+	static List<int> ClaimDays(int n, string folder = null)
 	{
 		var coins = new List<int>();
-		Menu m = Launch();
+		MenuScene m = MenuScene.Launch(folder);
 		if (!m.daily.gameObject.activeSelf) World.Click(m.main.DailyBonusButton);
 		for (int day = 1; day <= n; day++)
 		{
@@ -372,24 +226,21 @@ public class SideScreenTests
 	[Fact]
 	public void DailyBonusFirstWeekEndsWithTheBonusCarAndLaterDaysFollowTheSecondTable()
 	{
-		World.Fresh();
 		Assert.Equal(new[] { 500, 3000, 1000, 1500, 1500, 2000, 0, 500, 700 }, ClaimDays(9));
 		Assert.True(Settings.isGotCar(PriceDefine.dailyBonusCarIndex));
 		Assert.Equal(new[] { "extra:dailyrewards=Others" }, Events);
 
 		// Who owns the car already gets its coins on the seventh day.
-		World.Fresh();
-		Launch();
+		MenuScene.Launch();
 		Platform.Instance.OnPurchaseSuccess("hot_sail_499");
 		Host.Quit();
-		Assert.Equal(PriceDefine.dailyHasCarGaveMoneyCnt, ClaimDays(7)[6]);
+		Assert.Equal(PriceDefine.dailyHasCarGaveMoneyCnt, ClaimDays(7, PlayerPrefs.folder)[6]);
 	}
 
 	[Fact]
 	public void AchievementsCountTheGamesEventsAndPayEachFinishedTierOnce()
 	{
-		World.Fresh();
-		Menu m = Launch();
+		MenuScene m = MenuScene.Launch();
 		// The store pays for a bag that brings a car, and a first level is won with three medals.
 		Platform.Instance.OnPurchaseSuccess("bag_one_199");
 		Settings.setMedalCnt(0, 3);
@@ -432,8 +283,7 @@ public class SideScreenTests
 	[Fact]
 	public void PlayerInfoKeepsTheNameAndSwitchesAndShowsCredits()
 	{
-		World.Fresh();
-		Menu m = Launch();
+		MenuScene m = MenuScene.Launch();
 		World.Click(m.main.PlayerInfoButton);
 		Host.RunFrame();
 		Assert.Equal(WindowKind.playerInfoWindow, m.screens.winStackPeek());
@@ -457,9 +307,9 @@ public class SideScreenTests
 		World.Click(m.info.creditButton);
 		Assert.True(m.info.creditGroup.activeSelf);
 		Assert.Equal(WindowKind.CreditGroup, m.screens.winStackPeek());
-		Escape();
+		MenuScene.Escape();
 		Assert.False(m.info.creditGroup.activeSelf);
-		Escape();
+		MenuScene.Escape();
 		Assert.False(m.info.gameObject.activeSelf);
 		Assert.Equal((WindowKind)(-1), m.screens.winStackPeek());
 
@@ -477,8 +327,7 @@ public class SideScreenTests
 	[Fact]
 	public void RewardVideoGivesTwoHundredCoinsWhenTheAdSideRewards()
 	{
-		World.Fresh();
-		Menu m = Launch();
+		MenuScene m = MenuScene.Launch();
 		GameObject platform = GameObject.Find("Platform");
 		Host.RunFrame();
 		Assert.True(m.video.VideoOff.enabled);
@@ -510,8 +359,7 @@ public class SideScreenTests
 	[Fact]
 	public void MoreGamesOpensTheOtherGamesAndItsSignStaysOff()
 	{
-		World.Fresh();
-		Menu m = Launch();
+		MenuScene m = MenuScene.Launch();
 		Assert.False(m.main.moreGameShiningSign.enabled);
 		m = NextDay();
 		Assert.True(m.main.moreGameShiningSign.enabled);
@@ -523,61 +371,10 @@ public class SideScreenTests
 		Assert.False(m.main.moreGameShiningSign.enabled);
 	}
 
-	/// <summary>The choose-car screen, opened as the mode select screen opens it.</summary>
-	static UIChooseCarScreenManager ChooseCar(Menu m)
-	{
-		var s = Make<UIChooseCarScreenManager>("ChooseCarScreen");
-		World.Wire(s, ("screenManager", m.screens), ("carWeaponManager", m.cars), ("ShopPanel", m.shop.gameObject), ("MoneyPanel", m.money.gameObject),
-			("animotionManager", Make<CCScreenAnimotionManager>("ChooseCarAnimation")));
-		Fill(s, ("Attributions", 8), ("atrributionInfo", 4), ("selectButtons", 8), ("selectButtonsSprite", 8), ("selectCarNames", 8),
-			("AttributionSigns", 4), ("needFixShiningSign", 8), ("carSuos", 8), ("carNameLabels", 8));
-		// Each repair bar sits in a frame widget.
-		for (int i = 0; i < 5; i++) s.fixProcess.Add(World.Child(World.Child(s.gameObject, "bar" + i).AddComponent<UIWidget>().gameObject, "fix" + i).AddComponent<UISprite>());
-		s.equipState.gameObject.AddComponent<TweenScale>();
-		s.weaponButton.AddComponent<TweenPosition>();
-		s.carButton.AddComponent<TweenPosition>();
-		Hide(s.TutorBg, s.TutorSign1, s.TutorSign2, s.TutorSign3, s.TutorSign4);
-		m.screens.addWinStatk(WindowKind.chooseCarScreen);
-		s.gameObject.SetActive(true);
-		Host.RunFrame();
-		return s;
-	}
-
-	/// <summary>The garage the main screen's garage button opens: the upgrade screen, its car and weapon windows and the tutorial reward.</summary>
-	static UIUpgradeCarScreenManager Garage(Menu m)
-	{
-		var cc = Fill(Make<CCScreenAnimotionManager>("UpgradeBg"));
-		foreach (GameObject g in new[] { cc.DownUI, cc.CarBody0, cc.CarBody1, cc.CarBody2, cc.weaponButton, cc.carButton }) g.AddComponent<TweenPosition>();
-		cc.gameObject.SetActive(true);
-		var garage = Make<UIUpgradeCarScreenManager>("UpgradeScreen");
-		var cw = Make<CarUpgradeWindowManager>("CarUpgradeWindow");
-		var ww = Make<WeaponUpgradeWindowmanager>("WeaponUpgradeWindow");
-		var reward = Make<ToturRewardManager>("TutorRewardGroup");
-		World.Wire(garage, ("screenManager", m.screens), ("carWeaponManager", m.cars), ("animotionManager", cc), ("mainScreen", m.main.gameObject),
-			("MainScreenManager", m.main), ("MoneyPanel", m.money.gameObject), ("carUpgradeWindow", cw.gameObject), ("weaponUpgradeWindow", ww.gameObject));
-		foreach (MonoBehaviour w in new MonoBehaviour[] { cw, ww })
-			World.Wire(w, ("screenManager", m.screens), ("ccScreenManager", cc), ("shopPanel", m.shop.gameObject), ("upGradeScreenManager", garage));
-		World.Wire(ww, ("tutorRewardGroup", reward.gameObject), ("shopPanelManager", m.shop));
-		World.Wire(reward, ("upGradeScreenManager", garage));
-		Fill(garage, ("Attributions", 8), ("atrributionInfo", 4), ("AttributionSigns", 4), ("selectButtons", 6), ("selectButtonsSprite", 6),
-			("maxSign", 6), ("carSuos", 6), ("carNameLabels", 6));
-		foreach (GameObject b in garage.selectButtons) b.AddComponent<UISprite>();
-		garage.equipState.gameObject.AddComponent<TweenScale>();
-		Fill(cw, ("levelList", 6));
-		Fill(ww, ("levelList", 8), ("process", 4), ("processLable", 4), ("plusNumLabel", 4));
-		Fill(reward);
-		foreach (Transform t in new[] { cw.leftPart, cw.rightPart, cw.OrStateSign.transform, cw.UpgradingSign.transform, ww.leftPart, ww.rightPart, ww.OrStateSign.transform, ww.UpgradingSign.transform })
-			t.gameObject.AddComponent<TweenPosition>();
-		Hide(garage.TutorBg2, garage.tutorFinger, garage.tutorFingerWeapon, cw.TutorBg2, cw.tutorFinger, cw.tutorFingerToolBuy, cw.tutorFingerExit, ww.TutorBg2, ww.tutorFinger);
-		World.Wire(m.main, ("upgradeCarScreen", garage.gameObject));
-		return garage;
-	}
-
 	[Fact]
 	public void TutorialPartOneLeadsTheFirstRunToStartALevel()
 	{
-		World.Fresh();
-		Menu m = Launch(progress: () => { });
+		MenuScene m = MenuScene.Launch(progress: () => { });
 		// Only Start is shown and answers; the other buttons wait, and no daily bonus opens.
 		Assert.True(m.main.tutorSign.enabled);
 		Assert.True(m.main.TutorPanel.enabled);
@@ -590,10 +387,10 @@ public class SideScreenTests
 		Assert.False(m.main.gameObject.activeSelf);
 
 		// On the choose-car screen only Start answers, and it ends part one.
-		var choose = ChooseCar(m);
+		var choose = m.OpenChooseCar();
 		Assert.True(choose.TutorSign4.enabled);
 		World.Click(choose.backButton);
-		Escape();
+		MenuScene.Escape();
 		Assert.True(choose.gameObject.activeSelf);
 		World.Click(choose.startGame);
 		Host.RunFrame();
@@ -611,9 +408,8 @@ public class SideScreenTests
 	[Fact]
 	public void TutorialPartTwoWalksThroughTheGarageAndEndsWithItsReward()
 	{
-		World.Fresh();
-		Menu m = Launch(progress: () => { Settings.setNoNeetTutorPartOne(); Settings.setNoNeetTutorPartOneHalf(); });
-		var garage = Garage(m);
+		MenuScene m = MenuScene.Launch(progress: () => { Settings.setNoNeetTutorPartOne(); Settings.setNoNeetTutorPartOneHalf(); });
+		var garage = m.garage;
 		Assert.True(m.main.tutorSignGarage.enabled);
 		Assert.True(m.main.TutorBg2.enabled);
 		World.Click(m.main.garageButton);
@@ -630,7 +426,7 @@ public class SideScreenTests
 		Assert.Equal(800 - 160, Settings.getCointCnt());
 		Assert.True(cw.tutorFingerToolBuy.enabled);
 		// Back is held during the tutorial.
-		Escape();
+		MenuScene.Escape();
 		Assert.Equal(WindowKind.carUpgradeWindow, m.screens.winStackPeek());
 		World.Click(cw.toolBuyButton);
 		Assert.Equal(1, Settings.getCarGradeInfo(0).getCarUpgradeLevel(0));
