@@ -266,10 +266,11 @@ public class CarControlBase : MonoBehaviour {
 		directionSign = addChild(signPrefab);
 	}
 
-	public void updateRacingArrow(Vector3 target)
+	/// <summary>The race hands over the road's direction towards the next waypoint, not a point.</summary>
+	public void updateRacingArrow(Vector3 direction)
 	{
-		target.y = directionSign.position.y;
-		directionSign.LookAt(target);
+		direction.y = 0;
+		directionSign.LookAt(directionSign.position + direction);
 	}
 
 	public void addCarLight(int carId)

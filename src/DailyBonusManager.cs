@@ -29,7 +29,8 @@ public class DailyBonusManager : MonoBehaviour {
 			reward = PriceDefine.dailyHasCarGaveMoneyCnt;
 		}
 		dayLabel.text = "Day " + (day + 1);
-		rewardLabel.text = reward + "";
+		// The car's day names the car; every other day shows its coins.
+		rewardLabel.text = isCarDay ? AttributionInfo.carAttributions[PriceDefine.dailyBonusCarIndex].name : reward + "";
 		carSign.enabled = isCarDay;
 	}
 	

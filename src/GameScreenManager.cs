@@ -746,6 +746,7 @@ public class GameScreenManager : MonoBehaviour {
         if (isGameWin == true)
         {
             FlurryManager.MissionWinLogEvent(mapLevel);
+            Settings.addAchieveValue(4);
         }
         else
         {

@@ -114,7 +114,7 @@ public class GameState : MonoBehaviour {
 	
     void OnApplicationPause(bool isPause){
         if(isPause){
-            Settings.SaveData();
+            UpGradeAndFixTimeManager.getInstance().Paused();
         }else{
             
         }

@@ -23,8 +23,7 @@ public class GunFire : MonoBehaviour {
 
 	void Awake()
 	{
-		// GunKind.None has no table row: an empty weapon with no bullets.
-		weaponInfo = GameData.getWeaponInfo((int)GameState.Instance.weaponKind) ?? new WeaponInfo();
+		weaponInfo = GameData.getWeaponInfo((int)GameState.Instance.weaponKind);
 		muzzle = transform;
 		reLoad();
 	}
@@ -97,7 +96,7 @@ public class GunFire : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The nearest living car or unbroken flag within shootDistance and AUTO_SHOT_CENTER degrees of
+	/// The nearest living car or unbroken flagpole (a sign a hit can break, with its JointBrokenTest) within shootDistance and AUTO_SHOT_CENTER degrees of
 	/// the heading (the car model faces -Z), or null.
 	/// </summary>
 	private Transform findTarget()
@@ -113,7 +112,7 @@ public class GunFire : MonoBehaviour {
 		}
 		foreach (missionSignPosition sign in FindObjectsOfType(typeof(missionSignPosition)))
 		{
-			if (!sign.getIsBroken())
+			if (!sign.getIsBroken() && sign.GetComponentInChildren<JointBrokenTest>() != null)
 			{
 				checkTarget(sign.transform, ref target, ref minDis);
 			}

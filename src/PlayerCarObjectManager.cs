@@ -343,6 +343,8 @@ public class PlayerCarObjectManager : MonoBehaviour {
         {            
             // This counts only when the level has a destroy task.
             TaskProcessList[DestroyMissionIndex]++;
+            // An arrest task counts arrests (achievement 0); a destroy task, crashed police cars (1).
+            Settings.addAchieveValue(TaskList[DestroyMissionIndex * 2] == (int)TaskType.ArrestCar ? 0 : 1);
             gameScreenManager.updateTaskCnt(DestroyMissionIndex, TaskProcessList[DestroyMissionIndex]);
         }         
     }
@@ -536,6 +538,8 @@ public class PlayerCarObjectManager : MonoBehaviour {
         
         // Each removed target advances the aim mission by one.
         TaskProcessList[AimMisstionIndex]++;
+        // Flagpoles destroyed count for achievement 3, badges collected for 2.
+        Settings.addAchieveValue(isPoliceTypeAim ? 3 : 2);
         string modifyCnt=gameScreenManager.updateTaskCnt(AimMisstionIndex, TaskProcessList[AimMisstionIndex]);
         gameScreenManager.addAimProcessShowAction(modifyCnt);
     }

@@ -79,9 +79,11 @@ public class AICarPoolManager
             Debug.Log("AICarPool getItem failed");
             return null;
         }
-		// Growth clones a random existing car, so the pool must be non-empty; the clone keeps
-		// Index 0.
-		PoolItem newItem =new PoolItem(Object.Instantiate (itemList [Random.Range(0,itemList.Count)].obj) as GameObject,false);
+		// Growth clones a random existing car, so the pool must be non-empty; the clone carries
+		// that car's Index.
+		PoolItem source = itemList [Random.Range(0,itemList.Count)];
+		PoolItem newItem =new PoolItem(Object.Instantiate (source.obj) as GameObject,false);
+		newItem.Index = source.Index;
 		itemList.Add (newItem);
 		return newItem;
 	}

@@ -142,9 +142,6 @@ public class RacingGameDataCreater : MonoBehaviour
 	Vector3 tmp;
 	void LateUpdate ()
 	{
-		if (isSavingRacingGame) {
-			return;
-		}
 		tmp=racingPlayerSmallMapInfo.getPlayerPosition();
 		mapPath.setPlayerState(currentWaypoint);
 		RacingMap.localPosition = new Vector3(-tmp.x, -400, tmp.y);

@@ -43,7 +43,7 @@ public class UILoadingScreenManager : MonoBehaviour {
 		// only when the value changes.
 		if(preScreenKind != jumpScreenKind){
 			if(jumpScreenKind == 0){
-				if(MobileLayer.isSamllPhone()){
+				if(MobileLayer.isInitSamllPhone()){
 					StartCoroutine(StartLoading(MainMenuSmallName));
 				}
 				else{
@@ -51,7 +51,7 @@ public class UILoadingScreenManager : MonoBehaviour {
 				}
 			}
 			else{
-				if(MobileLayer.isSamllPhone()){
+				if(MobileLayer.isInitSamllPhone()){
 					StartCoroutine(StartLoading(ChangjingName+jumpScreenKind+"S"));	
 				}
 				else{

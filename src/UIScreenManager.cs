@@ -7,9 +7,10 @@ using System.Collections.Generic;
 public class UIScreenManager : MonoBehaviour {
 	List<WindowKind> winStack = new List<WindowKind>();
 	/// <summary>
-	/// Every Escape handler reads it; nothing in the menus sets it.
+	/// The frame in which a window last opened or closed. Every Escape handler asks getIsLocked(),
+	/// so one Escape closes one window whatever order the screens update in.
 	/// </summary>
-	bool isLocked;
+	int lockedFrame = -1;
 	
 	/// <summary>
 	/// With no window open (the main screen) it returns a value no window kind has.
@@ -22,11 +23,12 @@ public class UIScreenManager : MonoBehaviour {
 	}
 	
 	public bool getIsLocked(){
-		return isLocked;
+		return lockedFrame == Time.frameCount;
 	}
 	
 	public void addWinStatk(WindowKind kind){
 		winStack.Add(kind);
+		lockedFrame = Time.frameCount;
 	}
 	
 	/// <summary>
@@ -36,6 +38,7 @@ public class UIScreenManager : MonoBehaviour {
 		int index = winStack.LastIndexOf(kind);
 		if(index >= 0){
 			winStack.RemoveAt(index);
+			lockedFrame = Time.frameCount;
 		}
 	}
 }

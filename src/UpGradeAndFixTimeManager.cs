@@ -84,6 +84,27 @@ public class UpGradeAndFixTimeManager
         instance = null;
     }
 
+    /// <summary>
+    /// The phone may close a paused game without a quit, so what is saved at a pause is the time
+    /// left, as Finished saves it; the running timers then go on as they were for a resume.
+    /// </summary>
+    public void Paused()
+    {
+        List<Node> running = new List<Node>();
+        for (int i = 0; i < pq.Count; i++)
+        {
+            running.Add(pq.getValue(i));
+        }
+        SaveData();
+        Settings.SaveData();
+        foreach (Node node in running)
+        {
+            pq.Push(node);
+            curNode = node;
+            saveData(node.value);
+        }
+    }
+
     private void SaveData()
     {
         // int.MaxValue stands for "none seen" and becomes -1 for the notification call. Draining
@@ -95,7 +116,7 @@ public class UpGradeAndFixTimeManager
         while (!pq.isEmpty())
         {
             curNode = pq.Pop();
-            saveData();
+            saveData(getLeftTime());
         }
 
         if (carLevelUpLeftTime == int.MaxValue)
@@ -114,16 +135,13 @@ public class UpGradeAndFixTimeManager
         Platform.Instance.setNotificationGameOff(carLevelUpLeftTime, weaponLevelUpLeftTime, carFixLefTime);
     }
 
-    private void saveData()
+    private void saveData(int value)
     {
         int carPart = getCarPart();
         int carId = getCarId();
 
-        int value;
-
         if (carId == -2)
         {
-            value = getLeftTime();
             weaponLevelUpLeftTime = Mathf.Min(value, weaponLevelUpLeftTime);
             Settings.setWeaponUpgradeLeftTime(getWeaponId(), value);
         }
@@ -131,14 +149,11 @@ public class UpGradeAndFixTimeManager
         {
             if (carPart < 0)
             {
-                value = getLeftTime();
                 carFixLefTime = Mathf.Min(value, carFixLefTime);
                 Settings.setCarFixLeftTime(carId, value);
             }
             else
             {
-                value = getLeftTime();
-
                 carLevelUpLeftTime = Mathf.Min(value, carLevelUpLeftTime);
                 Settings.setCarUpgradeLeftTime(carId, carPart, value);
             }

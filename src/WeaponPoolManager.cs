@@ -85,9 +85,8 @@ public class WeaponPoolManager : MonoBehaviour {
 		int Index = (int)GameState.Instance.weaponKind;
 		// bulletNames holds one projectile per weapon family, and Index / 2 maps each
 		// single/double pair in weaponNames to it. For example, index 3 (shuanghuojian) gives
-		// selfMissile. GunKind.None has no projectile, so its bulletPool stays null.
-		if (GameState.Instance.weaponKind != GunKind.None)
-			bulletPool = new PoolManager (readWeapon ("WeaponEffectLoad", bulletNames [Index / 2]));
+		// selfMissile.
+		bulletPool = new PoolManager (readWeapon ("WeaponEffectLoad", bulletNames [Index / 2]));
 
 		// On small phones this pool stays null, so Update null-checks it.
 		if (!MobileLayer.isSamllPhone ()) {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Xunit;
 
 /// <summary>
 /// Builds what a level scene ("changjing&lt;k&gt;") holds, after the start-up sequence: the engine assets
@@ -102,7 +103,11 @@ public class LevelScene
 	}
 
 	/// <summary>Presses (true) or releases (false) a HUD button, as NGUI reports a touch.</summary>
-	public static void Press(GameObject button, bool pressed) { button.SendMessage("OnPress", pressed); }
+	public static void Press(GameObject button, bool pressed)
+	{
+		Assert.True(button.activeInHierarchy, button.name + " is hidden");
+		button.SendMessage("OnPress", pressed);
+	}
 
 	static GameObject Prefab(string path, params Type[] components)
 	{

@@ -42,9 +42,9 @@ public class MenuScene
 	public static MenuScene Launch(string folder = null, bool net = true, Action progress = null)
 	{
 		Host.Reset();
-		// The same folder keeps what a test wrote to the preferences between two runs.
+		// A start on the same folder reads only what the game saved there.
 		if (folder == null) World.Fresh();
-		else if (folder != PlayerPrefs.folder) PlayerPrefs.folder = folder;
+		else PlayerPrefs.folder = folder;
 		World.ResetStatics(World.ProgramStatics);
 		World.ResetStatics(typeof(MoneyPanelManager), typeof(HotSailScreenManager), typeof(VideoManager));
 		AndroidActivity.current.netAvailable = net;

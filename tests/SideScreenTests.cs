@@ -12,6 +12,7 @@ public class SideScreenTests
 	{
 		Host.Quit();
 		PlayerPrefs.SetInt(Settings.LastLoginDay, PlayerPrefs.GetInt(Settings.LastLoginDay) - 1);
+		PlayerPrefs.Save();
 		return MenuScene.Launch(PlayerPrefs.folder, progress: progress);
 	}
 

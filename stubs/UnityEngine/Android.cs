@@ -45,6 +45,7 @@ namespace UnityEngine
 		public int moreGamesShown, fullScreenShown, ratingShown;
 
 		static string StopFile { get { return Path.Combine(PlayerPrefs.folder, "laststop.txt"); } }
+		// The phone counts time away from the game's last quit or move to the background.
 		internal static void Stopped() { Directory.CreateDirectory(PlayerPrefs.folder); File.WriteAllText(StopFile, DateTime.UtcNow.Ticks.ToString()); }
 		public void Reset() { billingRequests.Clear(); notifications.Clear(); events.Clear(); netAvailable = true; moreGamesShown = fullScreenShown = ratingShown = 0; }
 

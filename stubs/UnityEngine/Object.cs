@@ -188,8 +188,10 @@ namespace UnityEngine
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
+			// As in the engine, an inactive object gets no message; a disabled script still does.
+			if (!activeInHierarchy) return;
 			foreach (Component c in components.ToArray())
-				if (c is MonoBehaviour mb && mb.enabled && !c.destroyed) Scene.Call(mb, methodName, value);
+				if (c is MonoBehaviour mb && !c.destroyed) Scene.Call(mb, methodName, value);
 		}
 		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }

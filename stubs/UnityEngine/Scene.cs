@@ -45,7 +45,7 @@ namespace UnityEngine
 		}
 		public static void SetKey(KeyCode key, bool down) { Input.Set(key, down); }
 		public static void Quit() { Scene.Broadcast("OnApplicationQuit", null); PlayerPrefs.Save(); AndroidActivity.Stopped(); }
-		public static void Pause(bool paused) { Scene.Broadcast("OnApplicationPause", paused); if (paused) PlayerPrefs.Save(); }
+		public static void Pause(bool paused) { Scene.Broadcast("OnApplicationPause", paused); if (paused) { PlayerPrefs.Save(); AndroidActivity.Stopped(); } }
 	}
 
 	internal static class Scene
