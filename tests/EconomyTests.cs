@@ -244,6 +244,10 @@ public class EconomyTests
 		int now = Settings.onLineTime;
 		int weapon = Settings.weaponUpgradeLeftTime[0] - now, engine = Settings.carGradeInfo[0].engineLeftTime - now, repair = Settings.carFixLeftTime[0] - now;
 		Assert.True(weapon < engine && engine < repair);
+		// A pause and a resume leave the running timers as they were.
+		Host.Pause(true);
+		Host.Pause(false);
+		Assert.Equal(repair, Settings.carFixLeftTime[0] - now);
 
 		Host.Quit();
 		var notes = AndroidActivity.current.notifications;
@@ -263,7 +267,14 @@ public class EconomyTests
 		Assert.Equal(2, done.Count);
 		Assert.Contains("weapon", done[0]);
 		Assert.Contains("car", done[1]);
-		Host.RunFrames(repair - engine, 1f);
+
+		// The phone closes the game in the background: the next start goes on from what was left at the pause, less the time away.
+		int left = Settings.carFixLeftTime[0] - Settings.onLineTime, away = left / 2;
+		Host.Pause(true);
+		File.WriteAllText(Path.Combine(folder, "laststop.txt"), (DateTime.UtcNow.Ticks - away * TimeSpan.TicksPerSecond).ToString());
+		MenuScene.Launch(folder);
+		Assert.Equal(left - away, Settings.carFixLeftTime[0] - Settings.onLineTime);
+		Host.RunFrames(left - away, 1f);
 		Assert.Equal(AttributionInfo.carAttributions[0].fixLimited, Settings.carFixLevel[0]);
 	}
 }

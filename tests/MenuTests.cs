@@ -66,12 +66,35 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void ASmallPhoneLoadsTheSmallScenesOnEveryStart()
+	{
+		string dir = World.Fresh();
+		foreach (bool saved in new[] { false, true })
+		{
+			Assert.True(World.Launch(dir, 480));
+			Assert.Equal(!saved, Settings.isFirstLoad);
+			Assert.Equal("MainScreenSmall", Application.loadedLevelName);
+			Host.Pause(true);
+		}
+		// The first level of the run, as the start button asks for it.
+		UILoadingScreenManager.jumpScreenKind = 1;
+		Application.LoadLevel(UILoadingScreenManager.LoadingName);
+		Host.RunFrame();
+		new GameObject("Loading").AddComponent<UILoadingScreenManager>();
+		Assert.True(Host.RunUntil(() => Application.loadedLevelName != UILoadingScreenManager.LoadingName, 100));
+		Assert.Equal("changjing1S", Application.loadedLevelName);
+	}
+
+	[Fact]
 	public void MainScreenArrowsStepThroughTheCars()
 	{
 		MenuScene m = OpenMenu();
 		GameObject left = m.main.leftArrow, right = m.main.rightArrow;
 		Assert.False(left.active);
 		Assert.True(right.active);
+		// The hidden arrow takes no click.
+		left.SendMessage("OnClick");
+		Assert.True(m.cars.carModels[0].active);
 		Assert.Equal(AttributionInfo.carAttributions[0].carLevel.ToString(), m.main.CarLevel.text);
 		World.Click(right);
 		CarInfo info = GameData.getCarInfo(1);
@@ -236,6 +259,19 @@ public class MenuTests
 		Assert.False(m.garage.gameObject.active);
 		Assert.True(m.cars.carModels[5].active);
 		Assert.Equal((WindowKind)(-1), m.screens.winStackPeek());
+		// A hint over the garage: one Escape closes the hint, the next the garage.
+		World.Click(m.main.garageButton);
+		Host.RunFrame();
+		World.Click(m.garage.weaponButton);
+		World.Click(m.garage.selectButtons[1]);
+		World.Click(m.garage.upgradeButton);
+		Assert.Equal(WindowKind.HintGroup, m.screens.winStackPeek());
+		MenuScene.Escape();
+		Assert.False(m.hint.gameObject.activeSelf);
+		Assert.True(m.garage.gameObject.active);
+		MenuScene.Escape();
+		Assert.False(m.garage.gameObject.active);
+		Assert.True(m.main.gameObject.active);
 	}
 
 	[Fact]

@@ -218,8 +218,11 @@ public class SideScreenTests
 		{
 			if (day > 1) m = NextDay();
 			int before = Settings.getCointCnt();
+			string shown = m.daily.rewardLabel.text;
 			World.Click(m.daily.getButton);
 			coins.Add(Settings.getCointCnt() - before);
+			// The window shows what the day gives: its coins, or the bonus car.
+			Assert.Equal(coins[^1] > 0 ? coins[^1] + "" : AttributionInfo.carAttributions[PriceDefine.dailyBonusCarIndex].name, shown);
 		}
 		return coins;
 	}
