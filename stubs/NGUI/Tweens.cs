@@ -7,7 +7,6 @@ using UnityEngine;
 
 public static class RealTime
 {
-	public static float time { get { return Time.realtimeSinceStartup; } }
 	public static float deltaTime { get { return Time.unscaledDeltaTime; } }
 }
 
@@ -117,16 +116,6 @@ public abstract class UITweener : MonoBehaviour
 		OnUpdate(factor);
 	}
 
-	// Runs the tween toward `to` (forward) or back toward `from` from where it is.
-	public void Play(bool forward)
-	{
-		this.forward = forward;
-		if (finished) { finished = false; factor = forward ? 0f : 1f; }
-		enabled = true;
-	}
-	public void PlayForward() { Play(true); }
-	public void PlayReverse() { Play(false); }
-
 	protected static T Begin<T>(GameObject go, float duration) where T : UITweener
 	{
 		T tween = go.GetComponent<T>();
@@ -148,14 +137,6 @@ public class TweenPosition : UITweener
 	public Vector3 to;
 	public Vector3 value { get { return transform.localPosition; } set { transform.localPosition = value; } }
 	protected override void OnUpdate(float f) { value = Vector3.Lerp(from, to, f); }
-
-	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
-	{
-		TweenPosition t = Begin<TweenPosition>(go, duration);
-		t.from = t.value; t.to = pos;
-		t.Restart();
-		return t;
-	}
 }
 
 public class TweenScale : UITweener

@@ -31,11 +31,9 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>(), released = new HashSet<KeyCode>();
-		public static bool multiTouchEnabled = true;
 		public static Vector3 acceleration;
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return released.Contains(key); }
 		internal static void Set(KeyCode key, bool down)
 		{
 			if (down && held.Add(key)) pressed.Add(key);
@@ -49,7 +47,6 @@ namespace UnityEngine
 	{
 		public static int width = 1280;
 		public static int height = 720;
-		public static int sleepTimeout;
 	}
 
 	public static class SystemInfo
@@ -88,7 +85,6 @@ namespace UnityEngine
 		public static void Log(object message) { output?.WriteLine(message); }
 		public static void LogWarning(object message) { output?.WriteLine(message); }
 		public static void LogError(object message) { output?.WriteLine(message); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 	}
 
@@ -130,7 +126,6 @@ namespace UnityEngine
 			return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
 		}
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); }
 		public static void DeleteAll() { Values.Clear(); }
 		public static void Save()
 		{
@@ -142,7 +137,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; internal set; }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 	}
 
 	/// <summary>Text files come from the Resources folder beside the build; other assets are what the host registered, else blank placeholders.</summary>
@@ -169,8 +163,6 @@ namespace UnityEngine
 			blank.name = Path.GetFileName(path);
 			return blank;
 		}
-		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
 		public static Object[] LoadAll(string path, Type type)
 		{
 			string prefix = path.TrimEnd('/') + "/";

@@ -18,7 +18,6 @@ namespace UnityEngine
 	public sealed class WaitForSeconds : YieldInstruction
 	{
 		internal readonly float seconds;
-		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 	public sealed class WaitForFixedUpdate : YieldInstruction { }
@@ -26,8 +25,6 @@ namespace UnityEngine
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get { return isDone ? 1f : 0.9f; } }
-		public bool allowSceneActivation = true;
-		public int priority;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -35,8 +32,6 @@ namespace UnityEngine
 		internal bool awoken, started;
 		internal readonly List<Invocation> invokes = new List<Invocation>();
 		internal class Invocation { public string method; public float time; public float rate; }
-
-		public bool useGUILayout = true;
 
 		public static void print(object message) { Debug.Log(message); }
 
@@ -48,22 +43,11 @@ namespace UnityEngine
 			Scene.Step(co);
 			return co;
 		}
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine((IEnumerator)Scene.Call(this, methodName, null)); }
-		public void StopCoroutine(string methodName) { StopAllCoroutines(); }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine co in Scene.coroutines) if (co.owner == this) co.done = true;
-		}
 
-		public void Invoke(string methodName, float time) { invokes.Add(new Invocation { method = methodName, time = Time.time + time, rate = -1f }); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate)
 		{
 			invokes.Add(new Invocation { method = methodName, time = Time.time + time, rate = repeatRate });
 		}
 		public void CancelInvoke() { invokes.Clear(); }
-		public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
-		public bool IsInvoking(string methodName) { return invokes.Exists(i => i.method == methodName); }
-		public bool IsInvoking() { return invokes.Count > 0; }
 	}
 }

@@ -17,10 +17,10 @@ namespace UnityEngine
 	public class SerializeField : Attribute { }
 	public class HideInInspector : Attribute { }
 	public class ExecuteInEditMode : Attribute { }
-	public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
+	public class RequireComponent : Attribute { }
 	public class AddComponentMenu : Attribute { public AddComponentMenu(string s) { } }
-	public class ContextMenu : Attribute { public ContextMenu(string s) { } }
-	public class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
+	public class ContextMenu : Attribute { }
+	public class RangeAttribute : Attribute { }
 
 	public class Object
 	{
@@ -28,10 +28,8 @@ namespace UnityEngine
 		readonly int instanceId = nextId++;
 		internal bool destroyed;
 		string objName = "";
-		public HideFlags hideFlags;
 
 		public virtual string name { get { return objName; } set { objName = value; } }
-		public int GetInstanceID() { return instanceId; }
 
 		static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
 		public static bool operator ==(Object x, Object y)
@@ -46,11 +44,6 @@ namespace UnityEngine
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		public static Object Instantiate(Object original) { return Scene.Clone(original); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object o = Scene.Clone(original, true, position, rotation);
-			return o;
-		}
 		public static T Instantiate<T>(T original) where T : Object { return (T)Scene.Clone(original); }
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
@@ -67,7 +60,6 @@ namespace UnityEngine
 		}
 
 		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			var list = new List<Object>();
@@ -104,7 +96,6 @@ namespace UnityEngine
 			if (!asset) Scene.roots.Add(this);
 		}
 
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return selfActive; } }
 		public bool activeInHierarchy
 		{
@@ -143,10 +134,7 @@ namespace UnityEngine
 			return list;
 		}
 
-		public bool CompareTag(string t) { return tag == t; }
-
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(string className) { return AddComponent(Scene.FindType(className)); }
 		public Component AddComponent(Type type)
 		{
 			if (type == typeof(Transform)) return transform;
@@ -174,7 +162,6 @@ namespace UnityEngine
 		public Component GetComponentInChildren(Type type) { return GetComponentsInChildren(type, false).FirstOrDefault(); }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
 			var list = new List<Component>();
@@ -185,18 +172,10 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			foreach (Component c in components.ToArray())
 				if (c is MonoBehaviour mb && mb.enabled && !c.destroyed) Scene.Call(mb, methodName, value);
-		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			foreach (GameObject g in Scene.Subtree(this).ToArray())
-				if (g.activeInHierarchy) g.SendMessage(methodName, value, options);
 		}
 
 		T Plain<T>() where T : Component { return GetComponent<T>() ?? AddComponent<T>(); }
@@ -206,8 +185,6 @@ namespace UnityEngine
 		public Collider collider { get { return GetComponent<Collider>() ?? AddComponent<BoxCollider>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Animation animation { get { return Plain<Animation>(); } }
-		public ParticleSystem particleSystem { get { return Plain<ParticleSystem>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
 
 		public static GameObject Find(string name)
 		{
@@ -235,7 +212,6 @@ namespace UnityEngine
 		{
 			return Scene.AllObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
 		}
-		public static GameObject CreatePrimitive(PrimitiveType type) { return new GameObject(type.ToString()); }
 	}
 
 	public class Component : Object
@@ -244,34 +220,16 @@ namespace UnityEngine
 		public GameObject gameObject { get { return owner; } internal set { owner = value; } }
 		public Transform transform { get { return owner.transform; } }
 		public override string name { get { return owner.name; } set { owner.name = value; } }
-		public string tag { get { return owner.tag; } set { owner.tag = value; } }
-		public bool CompareTag(string t) { return owner.tag == t; }
 
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public Component GetComponent(string type) { return owner.GetComponent(type); }
 		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return owner.GetComponents(type); }
 		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
-		public Component GetComponentInChildren(Type type) { return owner.GetComponentInChildren(type); }
-		public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type type) { return owner.GetComponentsInChildren(type); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return owner.GetComponentsInChildren(type, includeInactive); }
-		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { owner.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object value) { owner.BroadcastMessage(methodName, value); }
 
-		public AudioSource audio { get { return owner.audio; } }
-		public Renderer renderer { get { return owner.renderer; } }
 		public Rigidbody rigidbody { get { return owner.rigidbody; } }
-		public Collider collider { get { return owner.collider; } }
 		public Camera camera { get { return owner.camera; } }
-		public Animation animation { get { return owner.animation; } }
-		public ParticleSystem particleSystem { get { return owner.particleSystem; } }
-		public Light light { get { return owner.light; } }
 	}
 
 	public class Behaviour : Component

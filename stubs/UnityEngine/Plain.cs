@@ -17,14 +17,7 @@ namespace UnityEngine
 		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
 	}
 
-	public struct RaycastHit
-	{
-		public Vector3 point;
-		public Vector3 normal;
-		public float distance;
-		public Collider collider;
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-	}
+	public struct RaycastHit { }
 
 	public static class Physics
 	{
@@ -36,15 +29,11 @@ namespace UnityEngine
 			hitInfo = hit ?? default(RaycastHit);
 			return hit.HasValue;
 		}
-		public static bool Linecast(Vector3 start, Vector3 end) { return Linecast(start, end, out RaycastHit hit, -1); }
 	}
 
 	public class Collision
 	{
 		public GameObject gameObject;
-		public Vector3 relativeVelocity;
-		public Transform transform { get { return gameObject.transform; } }
-		public Collider collider { get { return gameObject.collider; } }
 		public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
 	}
 
@@ -65,12 +54,9 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Shader shader;
-		public Color color = Color.white;
-		public Texture mainTexture;
 		public Vector2 mainTextureOffset;
 		public Vector2 mainTextureScale = Vector2.one;
 		public Material() { }
-		public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; }
 		public void SetTexture(string propertyName, Texture texture) { }
 		public void SetFloat(string propertyName, float value) { }
 		public void SetColor(string propertyName, Color value) { }
@@ -83,10 +69,6 @@ namespace UnityEngine
 		public bool enabled = true;
 		Material mat;
 		public Material material { get { return mat ?? (mat = new Material()); } set { mat = value; } }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
-		public Material[] materials = new Material[0];
-		public Material[] sharedMaterials = new Material[0];
-		public int lightmapIndex = -1;
 	}
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { }
@@ -94,17 +76,12 @@ namespace UnityEngine
 	{
 		public void SetVertexCount(int count) { }
 		public void SetPosition(int index, Vector3 position) { }
-		public void SetWidth(float start, float end) { }
-		public void SetColors(Color start, Color end) { }
 	}
-	public class TrailRenderer : Renderer { public float time; }
-	public class MeshFilter : Component { public Mesh mesh = new Mesh(); public Mesh sharedMesh = new Mesh(); }
+	public class TrailRenderer : Renderer { }
+	public class MeshFilter : Component { }
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60f;
-		public float depth;
-		public int cullingMask = -1;
 		public bool layerCullSpherical;
 		public float[] layerCullDistances = new float[32];
 		public static Camera main
@@ -117,77 +94,53 @@ namespace UnityEngine
 			}
 		}
 	}
-	public class Light : Behaviour { public float intensity = 1f; public Color color = Color.white; }
+	public class Light : Behaviour { }
 
-	public class AudioClip : Object { public float length; }
-	public class AudioListener : Behaviour { public static float volume = 1f; }
+	public class AudioClip : Object { }
+	public class AudioListener : Behaviour { }
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
 		public float volume = 1f;
-		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
-		public bool playOnAwake = true;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = clip != null; }
 		public void Pause() { isPlaying = false; }
-		public void Stop() { isPlaying = false; }
-		public void PlayOneShot(AudioClip c) { }
 	}
 
 	public class Animation : Behaviour
 	{
 		public bool isPlaying { get; private set; }
 		public bool Play() { return isPlaying = true; }
-		public bool Play(string name) { return isPlaying = true; }
-		public void Stop() { isPlaying = false; }
 	}
 
 	public class ParticleSystem : Component
 	{
 		public bool isPlaying { get; private set; }
-		public bool loop;
-		public float duration;
 		public void Play() { isPlaying = true; }
-		public void Play(bool withChildren) { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
 		public void Clear() { }
 		public bool IsAlive() { return false; }
-		public bool IsAlive(bool withChildren) { return false; }
 	}
 
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public Vector3 angularVelocity;
 		public float mass = 1f;
-		public float drag;
-		public float angularDrag = 0.05f;
 		public bool isKinematic;
-		public bool useGravity = true;
-		public Vector3 centerOfMass;
 		public CollisionDetectionMode collisionDetectionMode;
 		public void AddForce(Vector3 force) { }
-		public void AddForce(Vector3 force, ForceMode mode) { }
-		public void AddTorque(Vector3 torque) { }
 	}
 
 	public struct Bounds
 	{
-		public Vector3 center;
 		public Vector3 size;
-		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-		public Vector3 extents { get { return size * 0.5f; } }
 	}
 	public class Collider : Component
 	{
-		public bool enabled = true;
-		public bool isTrigger;
 		public Bounds bounds;
 	}
-	public class BoxCollider : Collider { public Vector3 center; public Vector3 size = Vector3.one; }
-	public class SphereCollider : Collider { public float radius = 0.5f; }
+	public class BoxCollider : Collider { public Vector3 size = Vector3.one; }
+	public class SphereCollider : Collider { }
 	public class MeshCollider : Collider { }
 
 	public static class QualitySettings
@@ -195,7 +148,6 @@ namespace UnityEngine
 		static int level = 3;
 		public static int GetQualityLevel() { return level; }
 		public static void SetQualityLevel(int index) { level = index; }
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
 	}
 	public static class StaticBatchingUtility
 	{
@@ -204,7 +156,7 @@ namespace UnityEngine
 	}
 	public static class RenderSettings { public static Material skybox; }
 	public class LightProbes : Object { }
-	public class LightmapData { public Texture2D lightmapFar; public Texture2D lightmapNear; }
+	public class LightmapData { public Texture2D lightmapFar; }
 	public static class LightmapSettings
 	{
 		public static LightmapData[] lightmaps = new LightmapData[0];

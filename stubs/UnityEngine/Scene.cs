@@ -75,15 +75,6 @@ namespace UnityEngine
 		}
 		static bool Live(MonoBehaviour mb) { return !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy; }
 
-		internal static Type FindType(string name)
-		{
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type t = a.GetType(name, false);
-				if (t != null) return t;
-			}
-			return null;
-		}
 		internal static bool TypeIs(Type t, string name)
 		{
 			for (; t != null; t = t.BaseType) if (t.Name == name || t.FullName == name) return true;

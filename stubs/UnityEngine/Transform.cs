@@ -18,7 +18,6 @@ namespace UnityEngine
 			get { return parentTransform; }
 			set { SetParent(value, true); }
 		}
-		public void SetParent(Transform value) { SetParent(value, true); }
 		public void SetParent(Transform value, bool worldPositionStays)
 		{
 			if (value == parentTransform) return;
@@ -45,7 +44,6 @@ namespace UnityEngine
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.parent = null; }
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentTransform) if (t == p) return true; return false; }
 
 		public Transform Find(string path)
 		{
@@ -59,7 +57,6 @@ namespace UnityEngine
 			}
 			return cur;
 		}
-		public Transform FindChild(string path) { return Find(path); }
 
 		public Vector3 position
 		{
@@ -92,12 +89,8 @@ namespace UnityEngine
 			Vector3 v = Quaternion.Inverse(localRotation) * (p - localPosition);
 			return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
 		}
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-		public void Translate(Vector3 v) { Translate(v, Space.Self); }
-		public void Translate(Vector3 v, Space space) { position += space == Space.Self ? TransformDirection(v) : v; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 		public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
 		public void Rotate(Vector3 eulers, Space space)
 		{
@@ -112,12 +105,6 @@ namespace UnityEngine
 			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
 		}
 		public void RotateAround(Vector3 axis, float angle) { rotation = Quaternion.AngleAxis(angle, axis) * rotation; }
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
 		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
