@@ -30,16 +30,16 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>(), released = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>();
 		public static Vector3 acceleration;
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }
 		internal static void Set(KeyCode key, bool down)
 		{
 			if (down && held.Add(key)) pressed.Add(key);
-			if (!down && held.Remove(key)) released.Add(key);
+			if (!down) held.Remove(key);
 		}
-		internal static void EndFrame() { pressed.Clear(); released.Clear(); }
+		internal static void EndFrame() { pressed.Clear(); }
 		internal static void Reset() { held.Clear(); EndFrame(); acceleration = Vector3.zero; }
 	}
 

@@ -12,12 +12,7 @@ namespace UnityEngine
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal MonoBehaviour owner;
 		internal object waiting;
-		internal float resumeTime;
 		internal bool done;
-	}
-	public sealed class WaitForSeconds : YieldInstruction
-	{
-		internal readonly float seconds;
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 	public sealed class WaitForFixedUpdate : YieldInstruction { }

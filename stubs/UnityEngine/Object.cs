@@ -9,18 +9,13 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideAndDontSave = 61 }
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 	public enum Space { World = 0, Self = 1 }
 
 	public class SerializeField : Attribute { }
 	public class HideInInspector : Attribute { }
 	public class ExecuteInEditMode : Attribute { }
-	public class RequireComponent : Attribute { }
 	public class AddComponentMenu : Attribute { public AddComponentMenu(string s) { } }
-	public class ContextMenu : Attribute { }
-	public class RangeAttribute : Attribute { }
 
 	public class Object
 	{

@@ -7,15 +7,7 @@ namespace UnityEngine
 {
 	public enum KeyCode { None = 0, Escape = 27, Space = 32, Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9, A = 97, D = 100, S = 115, W = 119, Z = 122, UpArrow = 273, DownArrow, RightArrow, LeftArrow, RightControl = 305, LeftControl = 306 }
 	public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2 }
-	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
 	public enum TextureFormat { ARGB32 = 5, RGB24 = 3 }
-
-	public struct LayerMask
-	{
-		public int value;
-		public static implicit operator int(LayerMask m) { return m.value; }
-		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
-	}
 
 	public struct RaycastHit { }
 
@@ -62,7 +54,6 @@ namespace UnityEngine
 		public void SetColor(string propertyName, Color value) { }
 		public void SetVector(string propertyName, Vector4 value) { }
 	}
-	public class Mesh : Object { }
 
 	public class Renderer : Component
 	{
@@ -77,8 +68,6 @@ namespace UnityEngine
 		public void SetVertexCount(int count) { }
 		public void SetPosition(int index, Vector3 position) { }
 	}
-	public class TrailRenderer : Renderer { }
-	public class MeshFilter : Component { }
 
 	public class Camera : Behaviour
 	{
@@ -94,10 +83,8 @@ namespace UnityEngine
 			}
 		}
 	}
-	public class Light : Behaviour { }
 
 	public class AudioClip : Object { }
-	public class AudioListener : Behaviour { }
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
@@ -140,7 +127,6 @@ namespace UnityEngine
 		public Bounds bounds;
 	}
 	public class BoxCollider : Collider { public Vector3 size = Vector3.one; }
-	public class SphereCollider : Collider { }
 	public class MeshCollider : Collider { }
 
 	public static class QualitySettings

@@ -184,7 +184,6 @@ namespace UnityEngine
 				bool ready;
 				if (w is WaitForEndOfFrame) ready = endOfFrame;
 				else if (endOfFrame) ready = false;
-				else if (w is WaitForSeconds) ready = Time.time >= co.resumeTime;
 				else if (w is AsyncOperation op) ready = op.isDone;
 				else if (w is Coroutine inner) ready = inner.done;
 				else ready = true;
@@ -206,7 +205,6 @@ namespace UnityEngine
 				object y = e.Current;
 				if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
 				co.waiting = y;
-				if (y is WaitForSeconds ws) co.resumeTime = Time.time + ws.seconds;
 				return;
 			}
 			co.done = true;
@@ -266,7 +264,7 @@ namespace UnityEngine
 
 		// Instantiate: deep-clones a hierarchy, copying serialized fields and pointing references
 		// inside the copied hierarchy at their copies, as the engine does.
-		internal static Object Clone(Object original, bool place = false, Vector3 pos = default, Quaternion rot = default)
+		internal static Object Clone(Object original)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -280,8 +278,8 @@ namespace UnityEngine
 			var map = new Dictionary<object, object>();
 			GameObject clone = CopyTree(src, null, map);
 			clone.name = src.name + "(Clone)";
-			clone.transform.localPosition = place ? pos : src.transform.position;
-			clone.transform.localRotation = place ? rot : src.transform.rotation;
+			clone.transform.localPosition = src.transform.position;
+			clone.transform.localRotation = src.transform.rotation;
 			clone.transform.localScale = src.transform.lossyScale;
 			foreach (var pair in map) if (pair.Key is Component c && !(c is Transform)) CopyFields(c, pair.Value, map);
 			roots.Add(clone);
