@@ -134,6 +134,8 @@ public class ChaseEscapeTests
 		Assert.True(Host.RunUntil(() => s.screen.winPanelManager.gameObject.activeSelf, 60));
 		Assert.False(s.screen.failedPanelManager.gameObject.activeSelf);
 		Assert.Equal("Arrest Cars : 1/1", s.tasks.taskLabels[0].text);
+		// Achievements: an arrest (row 0), no crashed police car (1), a finished level (4).
+		Assert.Equal(new[] { 1, 0, 1 }, new[] { 0, 1, 4 }.Select(Settings.getAchieveValue));
 	}
 
 	[Fact]
@@ -144,6 +146,24 @@ public class ChaseEscapeTests
 		Assert.Equal(GameModel.escape, GameState.Instance.gameModel);
 		Assert.DoesNotContain(AICars(), c => c.gameObject.activeInHierarchy);
 		Assert.Equal("Collect Badges : 0/3", s.tasks.taskLabels[0].text);
+
+		// The weapon aims at cars and flagpoles, not at badges: with the first badge 30 ahead and no car about, a shot
+		// (fire on for a frame, then off) flies on straight ahead to the weapon's range.
+		Transform player = s.Player.transform;
+		Assert.Equal(30, Vector3.Dot(s.cars.EscapeModelAims[0].position - player.position, -player.forward), 1);
+		LevelScene.Press(s.carCtrl.fireButton, true);
+		LevelScene.Press(s.carCtrl.fireButton, false);
+		Host.RunFrame();
+		LevelScene.Press(s.carCtrl.fireButton, true);
+		LevelScene.Press(s.carCtrl.fireButton, false);
+		PoolItem shot = s.weapons.bulletPool.itemList.Single(b => b.obj.activeSelf);
+		float reach = 0;
+		Assert.True(Host.RunUntil(() =>
+		{
+			reach = Mathf.Max(reach, Vector3.Dot(shot.objTransform.position - player.position, -player.forward));
+			return !shot.obj.activeSelf;
+		}, 60));
+		Assert.Equal(GameData.getWeaponInfo((int)GunKind.singleMachineGun).shootDistance, reach, 1);
 
 		EscapeCarInfo place = s.Player.GetComponent<EscapeCarInfo>();
 		string[] rules = ((TextAsset)Resources.Load("txt_ChaseAIFlushRule1")).text.Split(' ', '\n');
@@ -178,11 +198,24 @@ public class ChaseEscapeTests
 		Assert.True(offRoad < GlobalDefine.RoadWidth / 2);
 		Assert.True(GameState.Instance.isGameWin);
 		Assert.True(Host.RunUntil(() => s.screen.winPanelManager.gameObject.activeSelf, 60));
+		// Achievements: 3 badges collected (row 2), no flagpole (3), a finished level (4).
+		Assert.Equal(new[] { 3, 0, 1 }, new[] { 2, 3, 4 }.Select(Settings.getAchieveValue));
 
 		// Once the round is over no more police come.
 		int police = AICars().Count(c => c.gameObject.activeInHierarchy);
 		Host.RunFrames(600);
 		Assert.Equal(police, AICars().Count(c => c.gameObject.activeInHierarchy));
+		// The pool of two cars (rows 4, 5) grew; the cars beyond it carry the level's rows too (mass 1600 or 1650, not row 0's 1300).
+		Assert.True(AICars().Count > 2);
+		Assert.All(AICars(), c => Assert.Contains(c.rigidbody.mass, new[] { 1600f, 1650f }));
+
+		// A police car rammed to death (the physics engine's part: the car gets the collisions) counts for the level's
+		// destroy task: a crashed police car (achievement row 1), no arrest (row 0).
+		CarControl rammed = AICars().First().GetComponent<CarControl>();
+		while (!rammed.isDie) rammed.SendMessage("OnCollisionEnter", new Collision { gameObject = s.Player });
+		Host.RunFrame();
+		Assert.Equal(1, Settings.getAchieveValue(1));
+		Assert.Equal(0, Settings.getAchieveValue(0));
 	}
 
 	[Fact]
@@ -253,6 +286,7 @@ public class ChaseEscapeTests
 		Assert.Equal("1", panel.totleStar.text);
 		Assert.Equal(coins + 150, Settings.getCointCnt());
 		Assert.True(panel.helpSign.enabled);
+		Assert.Equal(0, Settings.getAchieveValue(4));
 
 		// Upgrade opens the garage's upgrade page once the menu is loaded.
 		Assert.Equal("MainScreen", ClickThrough(

@@ -137,6 +137,15 @@ public class LevelControlTests
 		Assert.True(Host.RunUntil(() => gun.getBulletLeftPersent() < 1, 30));
 		Press(hud.fireButton, true);
 		Assert.False(gun.isLoopShooting());
+
+		// Fired again with the tutorial car dead, the rockets go for the destroy task's flagpole 30 ahead until it breaks,
+		// which counts for achievement 3 (flagpoles).
+		Press(hud.fireButton, false);
+		Transform flag = s.cars.EscapeModelAims[0];
+		Assert.Equal(30, Vector3.Dot(flag.position - s.Player.transform.position, -s.Player.transform.forward), 1);
+		Press(hud.fireButton, true);
+		Assert.True(Host.RunUntil(() => !s.cars.EscapeModelAims.Contains(flag), 300));
+		Assert.Equal(1, Settings.getAchieveValue(3));
 	}
 
 	[Fact]

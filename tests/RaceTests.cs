@@ -107,8 +107,14 @@ public class RaceTests
 		// The player drives faster and passes both within the first lap.
 		Drive(s, 120, Lap());
 		Assert.Equal("1", rank.text);
+		// The route arrow on the car points along the road to the next waypoint: down the start straight to waypoint 1,
+		// and near it already along the next road, to waypoint 2.
+		Transform arrow = s.Player.transform.Find("RacingJianTou(Clone)");
+		Func<Vector2, Vector2, float> offRoute = (from, to) => Vector3.Angle(arrow.forward, new Vector3(to.x - from.x, 0, to.y - from.y));
+		Assert.True(offRoute(Road[9], Road[0]) < 2);
 		// The end line crossed after the first lap does not end the race.
 		Drive(s, 120, Road[0]);
+		Assert.True(offRoute(Road[0], Road[1]) < 2);
 		Assert.False(GameState.Instance.isGameOver);
 		Assert.DoesNotContain(race.AICarCtrls, ai => ai.isRacingCarFinished);
 
