@@ -96,8 +96,9 @@ public class GunFire : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The nearest living car or unbroken flagpole (a sign a hit can break, with its JointBrokenTest) within shootDistance and AUTO_SHOT_CENTER degrees of
-	/// the heading (the car model faces -Z), or null.
+	/// The nearest living car or unbroken flagpole (the signs a hit can break, with a
+	/// JointBrokenTest) within shootDistance and AUTO_SHOT_CENTER degrees of the heading (the car
+	/// model faces -Z), or null.
 	/// </summary>
 	private Transform findTarget()
 	{

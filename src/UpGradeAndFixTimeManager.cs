@@ -44,8 +44,9 @@ public class UpGradeAndFixTimeManager
 
     public void Init()
     {
-        // Saved times are what was left at quit (Finished). onLineTime starts again from the
-        // off-line time at each launch, so they serve as due times and off-line time counts.
+        // Saved times are what was left at quit (Finished) or at a pause (Paused). onLineTime
+        // starts again from the off-line time at each launch, so they serve as due times and
+        // off-line time counts.
         for (int i = 0, len = Settings.carGradeInfo.Length; i < len; i++)
         {
             for (int j = 0; j < CarPartCnt; j++)
