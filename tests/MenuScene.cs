@@ -41,18 +41,9 @@ public class MenuScene
 	/// </summary>
 	public static MenuScene Launch(string folder = null, bool net = true, Action progress = null)
 	{
-		Host.Reset();
-		// A start on the same folder reads only what the game saved there.
-		if (folder == null) World.Fresh();
-		else PlayerPrefs.folder = folder;
-		World.ResetStatics(World.ProgramStatics);
 		World.ResetStatics(typeof(MoneyPanelManager), typeof(HotSailScreenManager), typeof(VideoManager));
-		AndroidActivity.current.netAvailable = net;
-		GameState state = GameState.Instance;
-		new GameObject("ReadDataManager").AddComponent<ReadDataManager>();
-		new GameObject("Loading").AddComponent<UILoadingScreenManager>();
-		Platform platform = Platform.Instance;
-		Host.RunUntil(() => Application.loadedLevelName == UILoadingScreenManager.MainMenuName, 100);
+		// A start on the same folder reads only what the game saved there.
+		World.Launch(folder ?? World.Fresh(), net: net);
 		(progress ?? Tutored)();
 		return Build();
 	}
