@@ -205,7 +205,8 @@ public class CarUpgradeWindowManager : MonoBehaviour {
         // This local hides the field curLevel, which is set in initButtonState instead.
         int curLevel = curCarGradeInfo.getCarUpgradeLevel(carPartKind);
 
-        CarUpgradeAttribution curCAAtr = getCarUpgradeAttr( carIndex, curLevel);
+        // At the top level the car's last row is read; its price and gains are hidden below.
+        CarUpgradeAttribution curCAAtr = getCarUpgradeAttr( carIndex, Mathf.Min(curLevel, GlobalDefine.MaxCarPartUpgradeLevel - 1));
         CarUpgradeData curCarPartAtt = curCAAtr.getCarPart( carPartKind );
 
         //调节显示等级灰白色

@@ -309,7 +309,7 @@ public class UIChooseCarScreenManager : MonoBehaviour {
 	void flushCarButtonState(int i){		
 		var carid = carWeaponManager.getCarId(i);		
 		//需要修车的汽车闪烁
-		if(Settings.carFixLevel[carid] <= 0){
+		if(Settings.carFixLevel[carid] == 0){
 			needFixShiningSign[i].SetActiveRecursively(true);
 		} else {
 			needFixShiningSign[i].SetActiveRecursively(false);
@@ -761,6 +761,7 @@ public class UIChooseCarScreenManager : MonoBehaviour {
 		initCarInfo(currentShowCarIndex);
 		initCarKind(carWeaponManager.getChooseCarScreenCarNum());
 		flushCarButtonStates();
+		flushDownButtonState(currentShowCarID);
 		// Buttons were just activated or deactivated, so the grid is laid out again.
 		uiGrid.Reposition();
 	}

@@ -838,6 +838,7 @@ public class UIUpgradeCarScreenManager : MonoBehaviour
 		
 		currentCarKind = carKind;
 		carWeaponManager.changeToCar(index,carKind);
+		flushUpgradeButtonState(currentShowCarID);
 		return true;
 	}
 	
@@ -888,6 +889,7 @@ public class UIUpgradeCarScreenManager : MonoBehaviour
 		
 		
 		flushCarButtonStates();
+		flushUpgradeButtonState(currentShowCarID);
 	}
 	
 	bool gotoUpgradePage(PageKind pageKind)

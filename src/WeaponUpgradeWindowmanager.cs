@@ -143,7 +143,8 @@ public class WeaponUpgradeWindowmanager : MonoBehaviour {
 		WeaponAttribution weapon = AttributionInfo.weaponAttributions[index];
 		WeaponInfo weaponInfo = new WeaponInfo(weapon , Settings.weaponLevel[index]);
 
-		upgradeInfo = getWeaponUpgradeInfo(index , Settings.weaponLevel[index]);
+		// At the top level the weapon's last row is read; its gains and buttons are hidden.
+		upgradeInfo = getWeaponUpgradeInfo(index , Mathf.Min(level , GlobalDefine.WEAPONMAXUPGRADETIME - 1));
 		price = upgradeInfo.cost;
 
 		// At max level there is no further gain, so the plus labels are hidden.

@@ -62,8 +62,13 @@ public class EconomyTests
 	[Fact]
 	public void BuyCarAndWeaponInGarage()
 	{
-		var m = MenuScene.Launch(progress: () => Player(20000));
+		var m = MenuScene.Launch(progress: () => { Player(20000); Settings.saveCarLevelData(0, true, 6, 6, 6, 6); });
 		var g = Garage(m);
+		// Car 0 is at the top and has no upgrade button; the sports car shown next can be bought.
+		Assert.False(g.upgradeButton.activeSelf);
+		World.Click(g.SportCarButton);
+		Assert.True(g.upgradeButton.activeSelf);
+		World.Click(g.PoliceCarButton);
 		World.Click(g.selectButtons[1]);
 		Assert.Equal("Buy", g.BuyButtonLabel.text);
 		Buy(g.upgradeButton, g.buyWindowButtonYes);
@@ -134,7 +139,7 @@ public class EconomyTests
 	[Fact]
 	public void UpgradeCarPartsWithCoinsOnTimerOrWithTools()
 	{
-		var m = MenuScene.Launch(progress: () => { Player(5000); Settings.carGradeInfo[0].eletricGrade = GlobalDefine.MaxCarPartUpgradeLevel - 1; });
+		var m = MenuScene.Launch(progress: () => { Player(5000); Settings.carGradeInfo[0].eletricGrade = GlobalDefine.MaxCarPartUpgradeLevel - 1; Settings.addCar(11); Settings.carGradeInfo[11].engineGrade = GlobalDefine.MaxCarPartUpgradeLevel; });
 		var g = Garage(m);
 		var w = g.carUpgradeWindow.GetComponent<CarUpgradeWindowManager>();
 		CarUpgradeAttribution row0 = AttributionInfo.carUpgradeAttrs[0];
@@ -177,6 +182,13 @@ public class EconomyTests
 		Assert.Equal(GlobalDefine.MaxCarPartUpgradeLevel, Settings.carGradeInfo[0].eletricGrade);
 		Assert.False(w.DownButtons.activeSelf);
 		Assert.True(w.levelList[5].activeSelf);
+		// The last car's window opens on its engine, already at the top.
+		World.Click(w.backButton);
+		World.Click(g.OffRoadCarButton);
+		World.Click(g.selectButtons[2]);
+		World.Click(g.upgradeButton);
+		Assert.Equal(GameData.getCarInfo(11).AcTime.ToString("f1"), w.item1value.text);
+		Assert.False(w.DownButtons.activeSelf);
 	}
 
 	[Fact]
@@ -224,6 +236,15 @@ public class EconomyTests
 		Assert.Equal(GlobalDefine.WEAPONMAXUPGRADETIME, Settings.weaponLevel[0]);
 		Assert.False(w.downButtons.activeSelf);
 		Assert.Equal("The weapon is in the top level.You can upgrade others!", w.introductionLabel.text);
+		// The last weapon reaches the top too.
+		Settings.weaponLevel[5] = GlobalDefine.WEAPONMAXUPGRADETIME - 1;
+		World.Click(w.backButton);
+		World.Click(g.selectButtons[5]);
+		World.Click(g.upgradeButton);
+		World.Click(w.buyButton);
+		World.Click(w.toolBuyButton);
+		Assert.Equal(GlobalDefine.WEAPONMAXUPGRADETIME, Settings.weaponLevel[5]);
+		Assert.False(w.downButtons.activeSelf);
 	}
 
 	[Fact]

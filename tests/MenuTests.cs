@@ -181,6 +181,12 @@ public class MenuTests
 		Assert.Equal("Start", c.startStateLabel.text);
 		Assert.True(c.weaponButton.active);
 		World.Click(c.weaponButton);
+		// A weapon not owned shows Buy; back on the car page the owned car starts again.
+		World.Click(c.selectButtons[1]);
+		Assert.Equal("Buy", c.startStateLabel.text);
+		World.Click(c.carButton);
+		Assert.Equal("Start", c.startStateLabel.text);
+		World.Click(c.weaponButton);
 		World.Click(c.selectButtons[2]);
 		Assert.True(m.cars.weaponModels[2].active);
 		World.Click(c.startGame);
@@ -197,7 +203,7 @@ public class MenuTests
 	[Fact]
 	public void GarageBrowsesCarKindsAndWeaponsAndEquipsAWeapon()
 	{
-		MenuScene m = OpenMenu(() => Settings.addWeapon(2));
+		MenuScene m = OpenMenu(() => { Settings.addWeapon(2); Settings.weaponLevel[3] = GlobalDefine.WEAPONMAXUPGRADETIME; });
 		UIUpgradeCarScreenManager g = m.garage;
 		World.Click(m.main.garageButton);
 		Assert.True(g.gameObject.active);
@@ -226,6 +232,11 @@ public class MenuTests
 		Assert.Equal(2, Settings.geteEquipWeapon());
 		Assert.Equal((GunKind)2, GameState.Instance.weaponKind);
 		Assert.False(g.equipButton.active);
+		// A weapon at the top hides the upgrade button; the car page shows it again for car 0.
+		World.Click(g.selectButtons[3]);
+		Assert.False(g.upgradeButton.active);
+		World.Click(g.carButton);
+		Assert.True(g.upgradeButton.active);
 		Host.Pause(true);
 		World.Launch(PlayerPrefs.folder);
 		Assert.Equal(2, Settings.geteEquipWeapon());
