@@ -74,7 +74,7 @@ public static class AttributionInfo
 
     public static void printCarUpgradeCarAttrs()
     {
-        for (int i = 0; i < carAttributions.Count; i++)
+        for (int i = 0; i < carUpgradeAttrs.Count; i++)
         {
             UnityEngine.Debug.Log(carUpgradeAttrs[i].carId + " " + carUpgradeAttrs[i].level + " "+ carUpgradeAttrs[i].carBodyUpgrade);
         }

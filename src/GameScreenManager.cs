@@ -912,14 +912,15 @@ public class GameScreenManager : MonoBehaviour {
             return;
         }
         // Escape does nothing while the rate prompt is up or after game over. While a tutorial
-        // sits at the origin it closes it as its own button does; otherwise it toggles settings.
+        // sits at the origin with no settings over it, it closes it as its own button does;
+        // otherwise it toggles settings.
         if (Input.GetKeyDown(KeyCode.Escape) && !GameState.Instance.isGameOver)
         {
-            if (CtrlTutorGroup.localPosition == Vector3.zero)
+            if (CtrlTutorGroup.localPosition == Vector3.zero && !SettingGroup.active)
             {
                 CtrlTutorButtonClick(CtrlTutorButton);
             }
-            else if (isHelpGroupShowing())
+            else if (isHelpGroupShowing() && !SettingGroup.active)
             {
                 hideHelpGroup();
             }

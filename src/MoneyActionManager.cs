@@ -48,6 +48,7 @@ public class MoneyActionManager
         if (moneyLabel != null)
         {
             actions = moneyLabel.GetComponents<TweenScale>();
+            prePivot = moneyLabel.pivot;
         }
 
         isStartCoinJump = false;
@@ -126,6 +127,7 @@ public class MoneyActionManager
         if (moneyLabel != null)
         {
             actions = moneyLabel.GetComponents<TweenScale>();
+            prePivot = moneyLabel.pivot;
         }
     }
 

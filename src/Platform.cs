@@ -501,6 +501,7 @@ public class Platform : MonoBehaviour
 
         // encode and write the file
         byte[] screenshot = tex.EncodeToPNG();
+        Destroy(tex);
         string imagePath = Application.persistentDataPath + "/" + System.DateTime.Now.ToFileTime() + ".png";
         File.WriteAllBytes(imagePath, screenshot);
 
@@ -556,6 +557,7 @@ public class Platform : MonoBehaviour
         CancelNotification(1);
         CancelNotification(3);
         CancelNotification(4);
+        CancelNotification(5);
     }
 
     public void setNotificationGameOff(int carLevelUpLeftTime, int weaponLevelUpLeftTime,int carFixLefTime)

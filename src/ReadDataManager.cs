@@ -360,10 +360,10 @@ public class ReadDataManager : MonoBehaviour {
 		else if (obj is Enum) {
 			var type = Enum.GetUnderlyingType (obj.GetType ());
 			if (type == typeof(long) || type == typeof(uint) || type == typeof(ulong)) {
-				Write(isFirst, (ulong)obj);
+				Write(isFirst, Convert.ToUInt64(obj));
 			}
 			else { //byte, sbyte, short, ushort, int
-				Write(isFirst, (int) obj);
+				Write(isFirst, Convert.ToInt32(obj));
 			}
 		}
 		else if (obj is List<int>) {

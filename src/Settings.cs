@@ -708,7 +708,7 @@ public class Settings {
 		achieveLevel = new int[AchievementCnt];
 		achieveValue = new int[AchievementCnt];
 
-		// Wiping preferences happens before the coin-key check, so a clean run always takes the
+		// Wiping preferences happens before the saved-data check, so a clean run always takes the
 		// initData branch.
 		if (isCleanData) {
 			PlayerPrefs.DeleteAll();
@@ -716,9 +716,9 @@ public class Settings {
 		// Guarantees isVipCardGiftRecieved is non-null before the load loop and before SaveData
 		// walk over it.
 		initStartGameData();
-		// The coin key alone decides whether a save exists. If it is missing, every other key is
-		// ignored and defaults are built instead.
-		if (PlayerPrefs.HasKey (CointCnt)) {
+		// Only a full SaveData writes the unlock levels, so their first key decides whether a save
+		// exists. Without it defaults are built, keeping the coins, which are written at once.
+		if (PlayerPrefs.HasKey (CurUnlockLevel + 0)) {
 			cointCnt = PlayerPrefs.GetInt (CointCnt);
 			medalCnt = PlayerPrefs.GetInt (MedalCnt);
 			upGradeToolCnt = PlayerPrefs.GetInt (UpGradeToolCnt);
@@ -849,6 +849,7 @@ public class Settings {
 		else {
 			initData();
 			firstDownloadSaveData();
+			cointCnt = PlayerPrefs.GetInt (CointCnt, cointCnt);
 		}
 		initNetTime();
 		// The platform reports offline time in milliseconds, and it is converted to seconds before

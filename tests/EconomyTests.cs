@@ -49,6 +49,10 @@ public class EconomyTests
 		Assert.Equal(10000 - AttributionInfo.carAttributions[1].price, Settings.getCointCnt());
 		Assert.False(s.buyWindowPanel.activeSelf);
 		Assert.Equal("Start", s.startStateLabel.text);
+		// The spend counts down on the label, which keeps its place.
+		Host.RunFrames(40);
+		Assert.Equal(Settings.getCointCnt().ToString(), s.moneyLabel.text);
+		Assert.Equal(UIWidget.Pivot.Center, s.moneyLabel.pivot);
 
 		World.Click(s.weaponButton);
 		World.Click(s.selectButtons[2]);

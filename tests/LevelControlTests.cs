@@ -223,6 +223,13 @@ public class LevelControlTests
 		// The control tutorial of the first levels holds time; Escape closes it as its button
 		// does, bringing up the help of a first run, and Escape again closes that.
 		Assert.Equal(Vector3.zero, screen.CtrlTutorGroup.localPosition);
+		// Back from the background, settings sit over it: Escape closes them and time stays held.
+		Host.Pause(true);
+		Host.Pause(false);
+		Escape();
+		Assert.False(screen.SettingGroup.activeSelf);
+		Assert.Equal(Vector3.zero, screen.CtrlTutorGroup.localPosition);
+		Assert.Equal(0, Time.timeScale);
 		Escape();
 		Assert.NotEqual(Vector3.zero, screen.CtrlTutorGroup.localPosition);
 		Assert.Equal(Vector3.zero, screen.helpGroup.localPosition);
@@ -272,6 +279,16 @@ public class LevelControlTests
 		new GameObject("Loading").AddComponent<UILoadingScreenManager>();
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "changjing1", 10));
 		Assert.Equal(-1, GameState.Instance.jumpScreenKind);
+
+		// Past the help, Escape on the control tutorial lets the round run; Escape again opens settings.
+		screen = LevelScene.Build(1, configure: l => Settings.setNoNeetTutorPartOneHalf()).screen;
+		Assert.True(Host.RunUntil(() => GameState.Instance.isGameStart, 100));
+		Escape();
+		Assert.NotEqual(Vector3.zero, screen.CtrlTutorGroup.localPosition);
+		Assert.NotEqual(Vector3.zero, screen.helpGroup.localPosition);
+		Assert.Equal(1, Time.timeScale);
+		Escape();
+		Assert.True(screen.SettingGroup.activeSelf);
 	}
 
 	[Fact]

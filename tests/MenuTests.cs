@@ -63,6 +63,18 @@ public class MenuTests
 		Assert.Equal(750, Settings.getCointCnt());
 		Assert.Equal(0, Settings.weaponLevel[2]);
 		Assert.Equal(2, Settings.geteEquipWeapon());
+
+		// A first run ends with only the coins, written at once, stored: the rest starts afresh and saves again.
+		dir = World.Fresh();
+		World.Launch(dir);
+		Settings.addCoinCnt(-100);
+		PlayerPrefs.Save();
+		World.Launch(dir);
+		Assert.Equal(700, Settings.getCointCnt());
+		Assert.Equal(new[] { 0, 5 }, Enumerable.Range(0, 12).Where(i => Settings.getCarGradeInfo(i).isBought));
+		Assert.Equal(-1, Settings.weaponLevel[1]);
+		Host.Pause(true);
+		Assert.Equal(1, PlayerPrefs.GetInt("CurUnlockLevel0"));
 	}
 
 	[Fact]
