@@ -67,9 +67,10 @@ public class ReadDataManager : MonoBehaviour {
 			{
 				weaponAttribution.setIndexData(j, fields[j]);
 			}
-			// Every line adds an entry, including a blank trailing line, which yields one empty
-			// field.
-			list.Add (weaponAttribution);
+			// Single-field lines, such as a blank trailing one, are not added.
+			if (fields.Length > 1) {
+				list.Add (weaponAttribution);
+			}
 		}
 		AttributionInfo.setWeaponAttributions (list);
 	}
@@ -91,7 +92,9 @@ public class ReadDataManager : MonoBehaviour {
 			{
 				weaponUpGradeInfo.setIndexData(j, fields[j], false);
 			}
-			list.Add (weaponUpGradeInfo);
+			if (fields.Length > 1) {
+				list.Add (weaponUpGradeInfo);
+			}
 		}
 		AttributionInfo.setWeaponUpGradeInfos (list);
 	}
@@ -141,7 +144,9 @@ public class ReadDataManager : MonoBehaviour {
 			{
 				escapeModelData.setIndexData(j, fields[j], false);
 			}
-			list.Add (escapeModelData);
+			if (fields.Length > 1) {
+				list.Add (escapeModelData);
+			}
 		}
 		AttributionInfo.setEscapeModelDatas (list);
 	}
@@ -163,7 +168,9 @@ public class ReadDataManager : MonoBehaviour {
 			{
 				aiCarData.setIndexData(j, fields[j], false);
 			}
-			list.Add (aiCarData);
+			if (fields.Length > 1) {
+				list.Add (aiCarData);
+			}
 		}
 		AttributionInfo.setAICarDatas (list);
 	}
@@ -330,7 +337,9 @@ public class ReadDataManager : MonoBehaviour {
 			{
 				updateAribution.setIndexData(j, fields[j]);
 			}
-			list.Add (updateAribution);
+			if (fields.Length > 1) {
+				list.Add (updateAribution);
+			}
 		}
 		AttributionInfo.setCarUpgradeAttribution (list);
 	}
