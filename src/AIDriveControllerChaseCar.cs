@@ -303,11 +303,11 @@ public class AIDriveControllerChaseCar : AIDriveController {
         this.viewPoint = viewPoint;
        
         this.targetCar = target;
-        targetCarControl = targetCar.GetComponent<CarControl>();
         //移动为waypoint
         initAICarWayPointPosition();
         if (target != null)
         {
+            targetCarControl = targetCar.GetComponent<CarControl>();
             this.targetCarTransform = target.transform;
             this.targetCarInfo = target.GetComponent<EscapeCarInfo>();
         }

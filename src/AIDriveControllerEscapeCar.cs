@@ -49,7 +49,7 @@ public class AIDriveControllerEscapeCar : AIDriveController {
 	/// <summary>
 	/// Distance from p to the segment f–t on the XZ plane. If both dot products are positive, p
 	/// projects strictly inside the segment and the cross-product term is used, divided by the
-	/// segment length and by 2. Otherwise the distance to the nearer endpoint is used.
+	/// segment length. Otherwise the distance to the nearer endpoint is used.
 	/// </summary>
 	private float getPointToEdgeDistance(Vector3 p , Vector3 f , Vector3 t)
 	{
@@ -68,7 +68,7 @@ public class AIDriveControllerEscapeCar : AIDriveController {
 
 		if (det2 > 0 && det1 > 0)
 		{
-			ret= Mathf.Abs(Vector3.Cross(p - f, t - f).y / Vector3.Distance(f, t)/2);
+			ret= Mathf.Abs(Vector3.Cross(p - f, t - f).y / Vector3.Distance(f, t));
 		}
 		else
 		{
@@ -204,7 +204,7 @@ public class AIDriveControllerEscapeCar : AIDriveController {
 				float escapeFactor = getEscapeFactor(localAIPosition.sqrMagnitude);
 				escapeAngle = Mathf.Atan2(localAIPosition.x, localAIPosition.z) * Mathf.Rad2Deg;
 				//huff距离
-				tmpDis += Mathf.Abs(currentAngle - escapeAngle);
+				tmpDis += Mathf.Abs(Mathf.DeltaAngle(currentAngle, escapeAngle)) * escapeFactor;
 			}
 
 			if (tmpDis < maxDis)
@@ -296,14 +296,14 @@ public class AIDriveControllerEscapeCar : AIDriveController {
 				escapeAngle =  Mathf.Atan2(localAIPosition.x, localAIPosition.z) * Mathf.Rad2Deg;
 
 				//huff距离
-				tmpDis += Mathf.Abs(currentAngle - escapeAngle);
+				tmpDis += Mathf.Abs(Mathf.DeltaAngle(currentAngle, escapeAngle)) * escapeFactor;
 			}
 
-			// With one pursuer a total is at most 360, so +500 sorts the way back last.
+			// Each pursuer adds at most 180, so this sorts the way back last.
 			if (preWayPoint == retIndex)
 			{
 				// 有可能进入死胡同，不允许回头
-				tmpDis += 500;
+				tmpDis += 500 + 180 * chaseAICars.Count;
 			}
 
 			routeValue.Add (new RouteValue(tmpDis, retIndex));

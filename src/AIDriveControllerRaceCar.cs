@@ -173,7 +173,7 @@ public class AIDriveControllerRaceCar : AIDriveController
 	{
 		isNextWayPointExit = true;
 
-		return waypoints[(curWayPoint + 1) % WPCnt].localPosition ;
+		return waypoints[(curWayPoint + 1) % WPCnt].position ;
 	}
 
 	public bool updateIsDriftNeed()

@@ -50,6 +50,8 @@ public class DistanceRandom  {
 		for (int j=0, max =AimUsedWP.Length; j<max; j++) {
 			if(MyMathf.HuffDis(position , mapInfo.getWayPoint (j+1))<distance)
 				AimUsedWP[j]|=(1<<(curUsedState&31));
+			else
+				AimUsedWP[j]&=~(1<<(curUsedState&31));
 			
 		}
 		
@@ -62,7 +64,7 @@ public class DistanceRandom  {
 	public void removeUsedState(int state){
 		
 		// Only the global mask is cleared here. Waypoint bits stay until the wrap in
-		// addCurUsedState, but findAim masks them out.
+		// addCurUsedState or the state's next reservation, but findAim masks them out.
 		curAllUsedState &= ~(1<<(state&31));
 		
 	}

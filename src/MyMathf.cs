@@ -70,6 +70,6 @@ public static class MyMathf
 	
     public static float calcPointToSegment(Vector3 seg1, Vector3 seg2)
     {
-		return Mathf.Abs (Vector3.Distance (Vector3.zero, Vector3.Cross (seg1, seg2) / seg2.sqrMagnitude));
+		return Mathf.Abs (Vector3.Distance (Vector3.zero, Vector3.Cross (seg1, seg2) / seg2.magnitude));
     }
 }

@@ -71,7 +71,7 @@ using UnityEngine;
             // equals t both are zero, so the endpoint branch runs and no division by zero happens.
             if (right > 0 && left > 0)
             {
-                dist = Mathf.Abs(Vector3.Cross(p - f, t - f).y / Vector3.Distance(f, t) / 2);
+                dist = Mathf.Abs(Vector3.Cross(p - f, t - f).y / Vector3.Distance(f, t));
             }
             else
             {

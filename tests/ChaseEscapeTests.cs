@@ -139,6 +139,26 @@ public class ChaseEscapeTests
 	}
 
 	[Fact]
+	public void ChaseLevelCriminalCarAtAJunctionRanksTheRoadsByTheirAngleToThePlayer()
+	{
+		// A criminal car stands on waypoint 2 (roads west to 1, east to 3, north to 8) heading 10° north of east, the
+		// player 100 away to its north-east: the road west leads away from the player, the road north towards it.
+		LevelScene s = Level(0);
+		AIController car = AICars().OrderBy(c => Dis(c, s.Car)).Last();
+		Transform t = car.transform;
+		t.position = new Vector3(-80, t.position.y, -150);
+		t.LookAt(t.position - new Vector3(1, 0, 0.18f));
+		s.Player.transform.position = new Vector3(-30, s.Player.transform.position.y, -63);
+		Assert.Equal(1, car.findNextFarEscapepoint(2));
+
+		// Driving on from there it takes a road at random past the best one and never the worst: on east, not north.
+		car.setCurrentWayPoint(2);
+		car.initGameData(1);
+		Host.RunFrames(210);
+		Assert.True(t.position.x > -40 && Mathf.Abs(t.position.z + 150) < 10);
+	}
+
+	[Fact]
 	public void EscapeLevelPoliceSpawnAtTheFlushPointsAndHuntThePlayerWhileBadgesCountToTheWin()
 	{
 		// Level 2 is an escape: collect 3 badges within 185 s; a police car (rows 4, 5) comes every 8 s.

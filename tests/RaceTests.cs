@@ -124,6 +124,16 @@ public class RaceTests
 		Assert.True(s.screen.winPanelManager.gameObject.activeSelf);
 		Assert.False(s.screen.failedPanelManager.gameObject.activeSelf);
 		Assert.Equal(1, Settings.getAchieveValue(5));
+
+		// A race driver's next waypoint is a world position, as its current one, also on a route under a moved, turned parent.
+		GameObject route = new GameObject("Route");
+		route.transform.position = new Vector3(0, 0, 30);
+		route.transform.eulerAngles = new Vector3(0, 90, 0);
+		var points = Road.Select(p => { Transform w = World.Child(route, WayPointName).transform; w.position = new Vector3(p.x, 0, p.y); return w; }).ToList();
+		var driver = new AIDriveControllerRaceCar(race.AICarCtrls[0].gameObject, 100);
+		driver.setData(points, 2, points[0]);
+		Assert.Equal(points[0].position, driver.getCurrentWayPoint());
+		Assert.Equal(points[1].position, driver.getNextWayPoint());
 	}
 
 	[Fact]

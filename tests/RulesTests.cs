@@ -38,6 +38,34 @@ public class RulesTests
 		Assert.Equal(1, MyMathf.pow(5, 0));
 		var wp = new GameObject("wp").transform;
 		Assert.Equal(20012f, MyMathf.CalcRankPoint(30, 28, new Vector3(12, 0, 5), wp), 3);
+		// From a point to a road: beside it the perpendicular, past its end the nearer end.
+		Assert.Equal(6f, Util.getPointToEdgeDistance(new Vector3(4, 0, 6), Vector3.zero, new Vector3(10, 0, 0)), 3);
+		Assert.Equal(5f, Util.getPointToEdgeDistance(new Vector3(-3, 0, 4), Vector3.zero, new Vector3(10, 0, 0)), 3);
+	}
+
+	class Leaf : BehaviorTree.BevNode
+	{
+		public int ticks;
+		public Leaf() : base(null, null) { }
+		protected override BehaviorTree.BevRunningStatus _DoTick(object input, object output) { ticks++; return BehaviorTree.BevRunningStatus.k_BRS_Executing; }
+	}
+
+	[Fact]
+	public void WeightedRandomSelectorRunsChildrenByTheirWeights()
+	{
+		Random.seed = 1;
+		var leaves = new[] { new Leaf(), new Leaf(), new Leaf() };
+		var selector = new BehaviorTree.BevNodeWeightedRandomSelector(null);
+		selector.AddChildNode(leaves[0], 1).AddChildNode(leaves[1], 0).AddChildNode(leaves[2], 3);
+		for (int i = 0; i < 400; i++)
+		{
+			Assert.True(selector.Evaluate(null));
+			Assert.Equal(BehaviorTree.BevRunningStatus.k_BRS_Executing, selector.Tick(null, null));
+			selector.Transition(null);
+		}
+		Assert.Equal(0, leaves[1].ticks);
+		Assert.Equal(400, leaves[0].ticks + leaves[2].ticks);
+		Assert.InRange(leaves[2].ticks, 260, 340);
 	}
 
 	[Fact]

@@ -64,6 +64,17 @@ namespace BehaviorTree
                 {
                     weightRateList[i] = weightList[i] / totolWeight;
                 }
+
+                // Picks a child by weight; the last child takes any rounding remainder.
+                float pick = UnityEngine.Random.Range(0f, 1f);
+                for (int i = 0; i < mul_ChildNodeCount && mui_CurrentNodeIndex == 16; i++)
+                {
+                    pick -= weightRateList[i];
+                    if (pick < 0 || i == mul_ChildNodeCount - 1)
+                    {
+                        mui_CurrentNodeIndex = i;
+                    }
+                }
             }
 
             if (_bCheckIndex(mui_CurrentNodeIndex))
