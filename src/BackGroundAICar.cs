@@ -161,6 +161,7 @@ public class BackGroundAICar : MonoBehaviour
 
 		addWayPoint(To);
 
+		this.isLeftSide = isLeftSide;
 		offset = getRightSideMoveOffset(isLeftSide);
 
 		tmpV3 = waypoints[0] + offset;

@@ -46,6 +46,11 @@ public class CameraCollisionShake : MonoBehaviour {
 	
 	public void addShakeAction(float scale)
 	{
+		// A shake cut short after an odd step still has the camera moved; that step is undone
+		// first, so the new shake also ends where the camera started.
+		if (addingShakeAction && curshakeState % 2 == 1) {
+			cameraTransform.position += cameraTransform.right * shakeFactor;
+		}
 		shakeFactor = scale;
 		addingShakeAction = true;
 		// Backdating by one interval lets the first step fire on the next Update instead of after

@@ -22,7 +22,7 @@ public class CarTrailFire : MonoBehaviour {
 
 	// step the fire texture through its frames
 	private void TextureAnimation(){
-		animMaterial.mainTextureOffset = new Vector2(0.5f * index, 0.5f * (index & 1));
+		animMaterial.mainTextureOffset = new Vector2(0.5f * (index & 1), 0.5f * (index >> 1));
 		index ++;
 		if (index > 3){
 			index = 0;

@@ -43,7 +43,8 @@ public class ElectricPole : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		
-		// Hides the pole AliveDeltaTime (4 s) after StartTime, which is set on the first hit.
+		// Hides the pole AliveDeltaTime (4 s) after StartTime, which is set on the first hit since
+		// the pole was last enabled.
 		if (isDestroyed && Time.time> StartTime + AliveDeltaTime) {
 				this.gameObject.SetActiveRecursively(false);
 			}
@@ -69,9 +70,11 @@ public class ElectricPole : MonoBehaviour {
 	
 	void addCollision()
 	{
+		if (!isDestroyed) {
+			StartTime = Time.time;
+		}
 		isDestroyed = true;
 		if (!isAdded) {
-			StartTime = Time.time;
 			isAdded = true;
 			
 			// The body is added on the first hit only. ContinuousDynamic keeps the falling pole

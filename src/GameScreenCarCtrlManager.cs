@@ -188,7 +188,7 @@ public class GameScreenCarCtrlManager : MonoBehaviour
     }
     SteerWheel.transform.localEulerAngles = new Vector3(0, 0, Mathf.Clamp(angel, -90, 90));
     // Steer runs opposite to the angle and is scaled by 90, so 45 degrees gives -0.5.
-    carSteer = -angel / 90.0f;
+    carSteer = -Mathf.Clamp(angel, -90, 90) / 90.0f;
   }
   #endregion
 

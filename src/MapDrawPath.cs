@@ -123,7 +123,7 @@ public class MapDrawPath: MonoBehaviour {
 				addDrawLine((i-curWayPoint) * 3 + 2,tmpV3);
 				
 				if (i + 1 != maxIndex){
-					nextV3 = WayPos[(i + 1) % WayPointCnt].position;	
+					nextV3 = WayPos[(i + (curWayPoint >= WayPointCnt ? 2 : 1)) % WayPointCnt].position;	
 					addDrawLine((i-curWayPoint) * 3 + 3, tmpV3 + (nextV3 - tmpV3).normalized);
 				}
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System;
 using System.IO;
 using System.Text;
+using System.Globalization;
 
 
 public class WeaponUpGradeInfo
@@ -48,10 +49,10 @@ public class WeaponUpGradeInfo
             int.TryParse(str, out damage);
             break;
         case 4:
-            double.TryParse(str, out shootDistance);
+            double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out shootDistance);
             break;
         case 5:
-            double.TryParse(str, out boomRadius);
+            double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out boomRadius);
             break;
         case 6:
             int.TryParse(str, out clipCnt);
@@ -223,11 +224,11 @@ public class EscapeModelData
             {
                 StartPosition.Clear();
                 double d;
-                double.TryParse(strPosition[0], out d);
+                double.TryParse(strPosition[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out d);
                 StartPosition.Add(d);
-                double.TryParse(strPosition[1], out d);
+                double.TryParse(strPosition[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out d);
                 StartPosition.Add(d);
-                double.TryParse(strPosition[2], out d);
+                double.TryParse(strPosition[2], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out d);
                 StartPosition.Add(d);
             }
             break;
@@ -241,11 +242,11 @@ public class EscapeModelData
             {
                 StartRotation.Clear();
                 double d;
-                double.TryParse(strRotation[0], out d);
+                double.TryParse(strRotation[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out d);
                 StartRotation.Add(d);
-                double.TryParse(strRotation[1], out d);
+                double.TryParse(strRotation[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out d);
                 StartRotation.Add(d);
-                double.TryParse(strRotation[2], out d);
+                double.TryParse(strRotation[2], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out d);
                 StartRotation.Add(d);
             }
             break;
@@ -310,7 +311,7 @@ public class EscapeModelData
             int.TryParse(str, out ExtraReward);
             break;
         case 19:
-            double.TryParse(str, out FlagBlood);
+            double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out FlagBlood);
             break;
         default:
             break;
@@ -365,13 +366,13 @@ public class AICarData
             ret=int.TryParse(str, out carModel);
             break;
         case 3:
-            ret=double.TryParse(str, out Mass);
+            ret=double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out Mass);
             break;
         case 4:
-            ret=double.TryParse(str, out MaxSpeed);
+            ret=double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out MaxSpeed);
             break;
         case 5:
-            ret=double.TryParse(str, out AccTime);
+            ret=double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out AccTime);
             break;
         case 6:
             ret=int.TryParse(str, out HP);
@@ -775,11 +776,12 @@ public class MapInfo : MonoBehaviour
 
         TextAsset file = LoadTxt(mapEdgeName);
 
-        string[] data = file.text.Split(new char[] { ' ', '\n' });
+        string[] data = file == null ? new string[0] : file.text.Split(new char[] { ' ', '\n' });
         edges = new Node[data.Length];
         // Tokens are read in pairs "from to", and each pair becomes two edges, so edges sized to
         // the token count is filled exactly. int.Parse throws on an empty token, so the file must
-        // not end with a space or an extra newline. An odd token count reads past the array.
+        // not end with a space or an extra newline. An odd token count reads past the array. A
+        // missing file leaves the map without roads.
         for (int i = 0; i < data.Length; i += 2)
         {
             int f = int.Parse(data[i]);
@@ -1140,9 +1142,10 @@ public class MapInfo : MonoBehaviour
             Debug.LogError("no bgcar flush info file");
         }
         // Each line is "from:route!route!..." with routes of space-separated waypoint numbers, as
-        // written by GetBgCarFlushInfo. A trailing '!' yields one more, empty route. A line whose
-        // part before ':' is not a number leaves its slot null.
-        string[] data = file.text.Split('\n');
+        // written by GetBgCarFlushInfo, whose lines are read when there is no file. A trailing '!'
+        // yields one more, empty route. A line whose part before ':' is not a number leaves its
+        // slot null.
+        string[] data = (file == null ? stringBuilder.ToString() : file.text).Split('\n');
         bgCarData = new BgCarRuleData[data.Length];
         for (int i = 0,cnt1=data.Length; i < cnt1; i++)
         {

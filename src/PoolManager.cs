@@ -483,6 +483,9 @@ public class PoolManager
 		{
 		 	newItem=new PoolItem(Object.Instantiate (gameObject) as GameObject,itemList[0].isHasParicle);
 		}
+		// New items also take the first item's time-down, so a timed pool's growth expires too.
+		newItem.isTimeDown=itemList[0].isTimeDown;
+		newItem.leftTime=itemList[0].leftTime;
 		itemList.Add (newItem);
 		// curItemIndex remembers the last item handed out; playEffect acts on it.
 		curItemIndex=itemList.Count-1;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Text;
+using System.Globalization;
 using System.Collections.Generic;
 
 public class RacingGameDataCreater : MonoBehaviour
@@ -493,9 +494,9 @@ public class RacingGameDataCreater : MonoBehaviour
 				Transform t = obj_cars.transform.GetChild(i);
 				CarControl c = t.GetComponent<CarControl>();
 				stringBuilder.Append(t.name);
-				stringBuilder.Append(" " + c.maxTorque);
-				stringBuilder.Append(" " + c.maxBrakeTorque);
-				stringBuilder.Append(" " + c.maxSpeed);
+				stringBuilder.Append(" " + c.maxTorque.ToString(CultureInfo.InvariantCulture));
+				stringBuilder.Append(" " + c.maxBrakeTorque.ToString(CultureInfo.InvariantCulture));
+				stringBuilder.Append(" " + c.maxSpeed.ToString(CultureInfo.InvariantCulture));
 				stringBuilder.Append(" " + c.RacingAIrouteIndex);
 				stringBuilder.Append(" " +getVector3String(t.position));
 				stringBuilder.Append(" " + getVector3String(t.eulerAngles));
@@ -555,20 +556,20 @@ public class RacingGameDataCreater : MonoBehaviour
 	
 	/// <summary>
 	/// Components are joined by commas and vectors by spaces, so the reader splits on ' ' and then
-	/// on ','.
+	/// on ','. Numbers are written and read in the invariant culture, whose decimal point is '.'.
 	/// </summary>
 	string getVector3String(Vector3 v) {
-		return v.x + "," + v.y + "," + v.z;
+		return string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", v.x, v.y, v.z);
 	}
 	
 	Vector3 getStringVector3(string str) {
 		string[] p = str.Split(new char[] { ',' });
-		return new Vector3() { x = float.Parse(p[0]), y = float.Parse(p[1]), z = float.Parse(p[2]) };
+		return new Vector3() { x = float.Parse(p[0], CultureInfo.InvariantCulture), y = float.Parse(p[1], CultureInfo.InvariantCulture), z = float.Parse(p[2], CultureInfo.InvariantCulture) };
 	}
 	
 	Vector3 getStringVector3(string str, bool offsett) {
 		string[] p = str.Split(new char[] { ',' });
-		return new Vector3() { x = float.Parse(p[0]), y = float.Parse(p[1]), z = float.Parse(p[2]) };
+		return new Vector3() { x = float.Parse(p[0], CultureInfo.InvariantCulture), y = float.Parse(p[1], CultureInfo.InvariantCulture), z = float.Parse(p[2], CultureInfo.InvariantCulture) };
 	}
 	
 	float getFloatFormat(float x) {
@@ -707,9 +708,9 @@ public class RacingGameDataCreater : MonoBehaviour
 				obj = Instantiate(arr[carId - 1]) as GameObject;
 				resetGameObjectName(obj);
 				CarControl ctrl = obj.GetComponent<CarControl>();
-				ctrl.maxTorque = float.Parse(q1[1]);
-				ctrl.maxBrakeTorque = float.Parse(q1[2]);
-				ctrl.maxSpeed = float.Parse(q1[3])/GlobalDefine.getSpeedScale();
+				ctrl.maxTorque = float.Parse(q1[1], CultureInfo.InvariantCulture);
+				ctrl.maxBrakeTorque = float.Parse(q1[2], CultureInfo.InvariantCulture);
+				ctrl.maxSpeed = float.Parse(q1[3], CultureInfo.InvariantCulture)/GlobalDefine.getSpeedScale();
 				carY = ctrl.carY+GameState.Instance.groundY;
 				
 				ctrl.addCarLight(carId-1);

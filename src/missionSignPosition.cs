@@ -30,6 +30,10 @@ public class missionSignPosition : MonoBehaviour {
 
 	}
 	void Start () {
+		MaxBlood=(float)AttributionInfo.escapeModelDatas[GameState.Instance.missionLevel].FlagBlood;
+		
+		curBlood=MaxBlood;
+		isBroken=false;
 		if (sign == null) {
             return;
         }
@@ -39,10 +43,6 @@ public class missionSignPosition : MonoBehaviour {
         signTransform.localScale = smallMapItem.transform.localScale;
 		initChangjingKind ();
 		updateSignPosition();
-		MaxBlood=(float)AttributionInfo.escapeModelDatas[GameState.Instance.missionLevel].FlagBlood;
-		
-		curBlood=MaxBlood;
-		isBroken=false;
 		if(manager!=null)
 		{
 			PlayerTransform=manager.Player.transform;

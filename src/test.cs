@@ -18,9 +18,9 @@ public class test : MonoBehaviour {
 		
 		float scale_z = terrain.transform.localScale.z;
 
-		float width = size_x * scale_x;
+		float width = size_x;
 
-		float height = size_z * scale_z;
+		float height = size_z;
 
 		print(width +":"+ height);
 	}

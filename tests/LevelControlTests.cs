@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The player's controls in a level: driving, weapon, repair kit, pause and settings, and the traffic around.</summary>
+/// <summary>The player's controls in a level: driving, weapon, repair kit, pause and settings, the traffic around, and what a ram sets off.</summary>
 public class LevelControlTests
 {
 	static void Press(GameObject button, bool pressed) { LevelScene.Press(button, pressed); }
@@ -146,6 +146,21 @@ public class LevelControlTests
 		Press(hud.fireButton, true);
 		Assert.True(Host.RunUntil(() => !s.cars.EscapeModelAims.Contains(flag), 300));
 		Assert.Equal(1, Settings.getAchieveValue(3));
+	}
+
+	[Fact]
+	public void AFlagpoleHasItsLevelsBloodAlsoInASceneWithoutTheSmallMap()
+	{
+		LevelScene s = LevelScene.Build(2, configure: scene => Object.DestroyImmediate(scene.screen.GameStateUI.transform.Find("smallMap").gameObject));
+		s.Play();
+		// The player rams the destroy task's flagpole once: one of its 125 blood is gone and it stands.
+		Transform flag = s.cars.EscapeModelAims[0];
+		missionSignPosition sign = flag.GetComponent<missionSignPosition>();
+		s.Player.transform.position = flag.position;
+		Host.RunFrame();
+		Assert.False(sign.getIsBroken());
+		Assert.False(sign.isDie(-123));
+		Assert.True(sign.isDie(-125));
 	}
 
 	[Fact]
@@ -336,5 +351,77 @@ public class LevelControlTests
 		Assert.False(car.GetComponent<CarControl>().isDie);
 		Assert.Equal(1, car.GetComponent<CarControl>().getBloodPersent());
 		Assert.Equal(new[] { 6, 5, 4 }, traffic.waypointIndex);
+	}
+
+	[Fact]
+	public void WithoutItsTrafficRouteFileTheMapWorksTheRoutesOutSavesThemAndUsesThem()
+	{
+		string folder = World.Fresh(), cwd = System.IO.Directory.GetCurrentDirectory();
+		string saved = System.IO.Path.Combine(folder, "Assets", "Resources", "txt_BgCarFlushRule1.txt");
+		string shipped = ((TextAsset)Resources.Load("txt_BgCarFlushRule1")).text;
+		System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(saved));
+		System.IO.Directory.SetCurrentDirectory(folder);
+		try
+		{
+			LevelScene s = LevelScene.Build(6, configure: _ => Host.RegisterResource("txt_BgCarFlushRule1", null));
+			// The routes worked out from the roads are those of the shipped file, and the traffic drives them.
+			Assert.Equal(shipped, System.IO.File.ReadAllText(saved).TrimEnd('\n'));
+			s.Play();
+			Assert.True(Host.RunUntil(() => s.bgCars.poolManager.itemList.Any(i => i.obj.active), 60));
+			Assert.Equal(new[] { 6, 5, 4 }, s.bgCars.poolManager.itemList.Single(i => i.obj.active).obj.GetComponent<BackGroundAICar>().waypointIndex);
+		}
+		finally
+		{
+			System.IO.Directory.SetCurrentDirectory(cwd);
+		}
+	}
+
+	[Fact]
+	public void ARammedPoleHidesFourSecondsAfterTheFirstHitEachTimeItStands()
+	{
+		World.Fresh();
+		GameObject pole = new GameObject("pole");
+		pole.AddComponent<ElectricPole>();
+		GameObject car = new GameObject("car") { layer = GlobalDefine.CARLAYER };
+		System.Action ram = () => pole.SendMessage("OnCollisionEnter", new Collision { gameObject = car });
+		ram();
+		Host.RunFrames(3 * 30);
+		ram();
+		Assert.True(Host.RunUntil(() => !pole.activeSelf, 35));
+		// Shown again (as a pool reuses it), it stands until a hit and falls for four seconds from that hit.
+		pole.SetActive(true);
+		Host.RunFrames(5 * 30);
+		ram();
+		Host.RunFrames(3 * 30);
+		Assert.True(pole.activeSelf);
+		Assert.True(Host.RunUntil(() => !pole.activeSelf, 35));
+	}
+
+	[Fact]
+	public void ACollisionShakeStartedDuringAnotherLeavesTheCameraWhereItWas()
+	{
+		World.Fresh();
+		Transform camera = new GameObject("camera").transform;
+		Vector3 start = camera.position = new Vector3(1, 2, 3);
+		CameraCollisionShake shake = camera.gameObject.AddComponent<CameraCollisionShake>();
+		Host.RunFrame();
+		shake.addShakeAction(0.6f);
+		Host.RunFrame();
+		Assert.False(start == camera.position);
+		shake.addShakeAction(0.3f);
+		Host.RunFrames(15);
+		Assert.False(shake.addingShakeAction);
+		Assert.True(start == camera.position);
+	}
+
+	[Fact]
+	public void ATimedPoolHidesItsItemsAfterTheirTimeAlsoThoseItGrew()
+	{
+		World.Fresh();
+		PoolManager pool = new PoolManager(Host.CreatePrefab("spark"), 2f);
+		GameObject[] shown = Enumerable.Range(0, 4).Select(_ => pool.getObject()).ToArray();
+		Assert.Equal(4, pool.itemList.Count);
+		Host.RunUntil(() => { pool.update(); return false; }, 70);
+		Assert.All(shown, o => Assert.False(o.activeSelf));
 	}
 }

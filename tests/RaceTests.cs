@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -181,6 +183,33 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void RaceTraffic_CarsKeepTheSideOfTheRoadTheySpawnOn()
+	{
+		// In a race traffic spawns on either side. The cars on "2 1 10 9" drive the road from 2 to 1 (z -150, towards -x),
+		// where the left side is z below -150, then the road from 10 to 9 (x -240, towards +z), where it is x below -240.
+		LevelScene s = Race(RankLevel);
+		s.Play();
+		var leftSide = new Dictionary<BackGroundAICar, bool>();
+		var seen = new HashSet<bool>();
+		Assert.True(Host.RunUntil(() =>
+		{
+			foreach (PoolItem item in s.bgCars.poolManager.itemList.Where(i => i.obj.activeSelf))
+			{
+				BackGroundAICar car = item.obj.GetComponent<BackGroundAICar>();
+				Vector3 p = item.objTransform.position;
+				if (!car.waypointIndex.Take(3).SequenceEqual(new[] { 2, 1, 10 })) continue;
+				if (car.currentWaypoint == 1 && p.x > -200 && p.x < -100) leftSide[car] = p.z < -150;
+				else if (car.currentWaypoint == 3 && p.z > 30 && p.z < 120 && leftSide.ContainsKey(car))
+				{
+					Assert.Equal(leftSide[car], p.x < -240);
+					seen.Add(leftSide[car]);
+				}
+			}
+			return seen.Count == 2;
+		}, 90 * 30));
+	}
+
+	[Fact]
 	public void SaveRacingData_TheEditorsRaceIsWrittenAndReadBackAsTheSameRace()
 	{
 		string folder = World.Fresh();
@@ -188,6 +217,10 @@ public class RaceTests
 		string saved = Path.Combine(folder, "Assets", "Resources", "GameData", "RacingRankData1.txt");
 		string cwd = Directory.GetCurrentDirectory();
 		Directory.SetCurrentDirectory(folder);
+		// The editor and the phone use a culture whose decimal separator is a comma.
+		CultureInfo culture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		CultureInfo.CurrentCulture = comma;
 		try
 		{
 			// The editor scene "RacingRankData1": the race laid out by hand under RacingGameInfo.
@@ -205,7 +238,7 @@ public class RaceTests
 				race.GameTime = 150;
 				GameObject dangban = World.Child(info, "Dangban");
 				World.Child(dangban, "d1").transform.position = new Vector3(-80, 3, -135);
-				World.Child(dangban, "d2").transform.position = new Vector3(80, 3, 135);
+				World.Child(dangban, "d2").transform.position = new Vector3(80.5f, 3, 135.25f);
 				dangban.transform.GetChild(1).eulerAngles = new Vector3(0, 90, 0);
 				Transform qidian = World.Child(info, "qidian").transform;
 				qidian.position = new Vector3(-240, 0, -60);
@@ -256,8 +289,10 @@ public class RaceTests
 			Transform info2 = loaded.transform;
 			Assert.Equal(3, loaded.roundCount);
 			Assert.Equal(150, loaded.GameTime);
+			// The tables keep their decimals on that system too: AI car row 2 takes 9.5 s to its top speed.
+			Assert.Equal(9.5, AttributionInfo.AICarDatas[2].AccTime);
 			Assert.Equal(2, loaded.DangbanParent.childCount);
-			Assert.Equal(new Vector3(80, 2.75f + GameState.Instance.groundY, 135), loaded.DangbanParent.GetChild(1).position);
+			Assert.Equal(new Vector3(80.5f, 2.75f + GameState.Instance.groundY, 135.25f), loaded.DangbanParent.GetChild(1).position);
 			Assert.Equal(90, loaded.DangbanParent.GetChild(1).eulerAngles.y, 3);
 			Transform end = info2.Find("zhongdian");
 			Assert.Equal(new Vector3(-240, 0, -70), end.position);
@@ -284,6 +319,7 @@ public class RaceTests
 		{
 			Host.throwErrors = true;
 			Directory.SetCurrentDirectory(cwd);
+			CultureInfo.CurrentCulture = culture;
 		}
 	}
 
