@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 
 
@@ -66,23 +67,23 @@ public class CarAttribution
                 }
                 break;
             case 4:
-                double.TryParse(str, out this.mass); break;
+                double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.mass); break;
             case 5:
-                double.TryParse(str, out this.minSpeed); break;
+                double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.minSpeed); break;
             case 6:
-                double.TryParse(str, out this.maxSpeed); break;
+                double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.maxSpeed); break;
             case 7:
-                double.TryParse(str, out this.minAcTime); break;
+                double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.minAcTime); break;
             case 8:
-                double.TryParse(str, out this.maxAcTime); break;
+                double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.maxAcTime); break;
             case 9:
-                double.TryParse(str, out this.minHP); break;
+                double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.minHP); break;
             case 10:
-                double.TryParse(str, out this.maxHP); break;
+                double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.maxHP); break;
             case 11:
-                double.TryParse(str, out this.minAtkDamage); break;
+                double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.minAtkDamage); break;
             case 12:
-                double.TryParse(str, out this.maxAtkDamage); break;
+                double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.maxAtkDamage); break;
             case 13:
                 int.TryParse(str, out this.price); break;
             case 14:

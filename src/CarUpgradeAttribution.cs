@@ -1,3 +1,5 @@
+using System.Globalization;
+
 /// <summary>
 /// Stat gains and price for one part at one upgrade level.
 /// </summary>
@@ -157,9 +159,9 @@ public class CarUpgradeAttribution
             case 1:
                 int.TryParse(str, out this.level); break;
             case 2:
-                double.TryParse(str, out engineUpgrade.speedUp); break;
+                double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out engineUpgrade.speedUp); break;
             case 3:
-                double.TryParse(str, out engineUpgrade.acTimeCut); break;
+                double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out engineUpgrade.acTimeCut); break;
             case 4:
                 int.TryParse(str, out engineUpgrade.hpUp); break;
             case 5:
@@ -174,9 +176,9 @@ public class CarUpgradeAttribution
             case 8:
                 int.TryParse(str, out engineUpgrade.toolCost); break;
             case 9:
-                double.TryParse(str, out carBodyUpgrade.speedUp); break;
+                double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out carBodyUpgrade.speedUp); break;
             case 10:
-                double.TryParse(str, out carBodyUpgrade.acTimeCut); break;
+                double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out carBodyUpgrade.acTimeCut); break;
             case 11:
                 int.TryParse(str, out carBodyUpgrade.hpUp); break;
             case 12:
@@ -189,9 +191,9 @@ public class CarUpgradeAttribution
             case 15:
                 int.TryParse(str, out carBodyUpgrade.toolCost); break;
             case 16:
-                double.TryParse(str, out underpanUpgrade.speedUp); break;
+                double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out underpanUpgrade.speedUp); break;
             case 17:
-                double.TryParse(str, out underpanUpgrade.acTimeCut); break;
+                double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out underpanUpgrade.acTimeCut); break;
             case 18:
                 int.TryParse(str, out underpanUpgrade.hpUp); break;
             case 19:
@@ -205,9 +207,9 @@ public class CarUpgradeAttribution
             case 22:
                 int.TryParse(str, out underpanUpgrade.toolCost); break;
             case 23:
-                double.TryParse(str, out eletricUpgrade.speedUp); break;
+                double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out eletricUpgrade.speedUp); break;
             case 24:
-                double.TryParse(str, out eletricUpgrade.acTimeCut); break;
+                double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out eletricUpgrade.acTimeCut); break;
             case 25:
                 int.TryParse(str, out eletricUpgrade.hpUp); break;
             case 26:
@@ -237,9 +239,9 @@ public class CarUpgradeAttribution
 				case 1:
 					int.TryParse(str, out this.level); break;
 				case 2:
-					double.TryParse(str, out engineUpgrade.speedUp); break;
+					double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out engineUpgrade.speedUp); break;
 				case 3:
-					double.TryParse(str, out engineUpgrade.acTimeCut); break;
+					double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out engineUpgrade.acTimeCut); break;
 			
 				case 4:
 					int.TryParse(str, out engineUpgrade.cost); break;
@@ -263,7 +265,7 @@ public class CarUpgradeAttribution
 				case 11:
 					int.TryParse(str, out carBodyUpgrade.toolCost); break;
 				case 12:
-					double.TryParse(str, out underpanUpgrade.speedUp); break;
+					double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out underpanUpgrade.speedUp); break;
 				case 13:
 					int.TryParse(str, out underpanUpgrade.hpUp); break;
 				
@@ -276,7 +278,7 @@ public class CarUpgradeAttribution
 				case 16:
 					int.TryParse(str, out underpanUpgrade.toolCost); break;
 				case 17:
-					double.TryParse(str, out eletricUpgrade.acTimeCut); break;
+					double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out eletricUpgrade.acTimeCut); break;
 				
 				case 18:
 					int.TryParse(str, out eletricUpgrade.atcDamageUp); break;

@@ -1,3 +1,5 @@
+using System.Globalization;
+
 //武器属性
 public class WeaponAttribution
 {
@@ -66,9 +68,9 @@ public class WeaponAttribution
                 int.TryParse(str, out MaxClipCnt); break;
 
             case 10:
-                double.TryParse(str, out attackDeltaTime); break;
+                double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out attackDeltaTime); break;
             case 11:
-                double.TryParse(str, out fillingTime); break;
+                double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out fillingTime); break;
         }
     }
 }

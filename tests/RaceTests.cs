@@ -299,8 +299,9 @@ public class RaceTests
 			Transform info2 = loaded.transform;
 			Assert.Equal(3, loaded.roundCount);
 			Assert.Equal(150, loaded.GameTime);
-			// The tables keep their decimals on that system too: AI car row 2 takes 9.5 s to its top speed.
+			// The tables keep their decimals on that system too: AI car row 2 takes 9.5 s to its top speed, car 0 5.98 s at its best.
 			Assert.Equal(9.5, AttributionInfo.AICarDatas[2].AccTime);
+			Assert.Equal(5.98, AttributionInfo.carAttributions[0].maxAcTime);
 			Assert.Equal(2, loaded.DangbanParent.childCount);
 			Assert.Equal(new Vector3(80.5f, 2.75f + GameState.Instance.groundY, 135.25f), loaded.DangbanParent.GetChild(1).position);
 			Assert.Equal(90, loaded.DangbanParent.GetChild(1).eulerAngles.y, 3);
