@@ -74,7 +74,7 @@ public class UIChooseCarScreenManager : MonoBehaviour {
 	List<List<UIWidget>> buttonMaterailContain;
 	
 	MoneyActionManager moneyAction;
-	Vector3 tmpV3 = new Vector3();
+	Vector3 fixBarsPosition = new Vector3();
 	Color prefixColor;
 
 	int curTutorWeaponId;
@@ -105,12 +105,12 @@ public class UIChooseCarScreenManager : MonoBehaviour {
 			if((Settings.isNeedTutuorPartOne() && i == 0) || !Settings.isNeedTutuorPartOne()) {
 				UIEventListener.GetNoClickSound(selectButtons[i]).onClick = selectButtonsClick;
 			}
-			List<UIWidget> temp = new List<UIWidget>();
+			List<UIWidget> childWidgets = new List<UIWidget>();
 			father = selectButtons[i].transform;
 			for(int j = 0,n = father.GetChildCount(); j < n; ++j ) {
-				temp.Add(father.GetChild(j).GetComponent<UIWidget>());
+				childWidgets.Add(father.GetChild(j).GetComponent<UIWidget>());
 			}
-			buttonMaterailContain.Add(temp);
+			buttonMaterailContain.Add(childWidgets);
 		}
 
 		weaponButtonT2 = weaponButton.GetComponent<TweenPosition>();
@@ -134,16 +134,16 @@ public class UIChooseCarScreenManager : MonoBehaviour {
 	}
 	
 	void Start(){
-		var perfectHight = 800f;
+		var perfectWidth = 800f;
 		// A screen shorter than 480:800 widens the virtual width so the clip keeps the screen's
 		// aspect. For 1280x720, 720/1280 = 0.5625 < 0.6, so the width is 1280*480/720 ≈ 853 and
 		// the clip is ≈ 673 wide. At exactly 800x480 the ratio is not smaller, so the clip stays
 		// 800 - 180 = 620.
 		if( (Convert.ToSingle(Screen.height)/Screen.width) < ( Convert.ToSingle(480)/800 ) ) {
-			perfectHight = Convert.ToSingle(Screen.width) * ( 480 ) / Screen.height;
+			perfectWidth = Convert.ToSingle(Screen.width) * ( 480 ) / Screen.height;
 		}
 
-		scrollPanel.baseClipRegion = new Vector4( 0 , 0 , perfectHight - 180 , 90 / transform.localScale.z);
+		scrollPanel.baseClipRegion = new Vector4( 0 , 0 , perfectWidth - 180 , 90 / transform.localScale.z);
 	}
 
 	void initLastShowCarId(){
@@ -151,17 +151,17 @@ public class UIChooseCarScreenManager : MonoBehaviour {
 		preSelectButtonIndex = 0;
 		SeletedId = 0;
 		currentShowWeaponKind = Settings.lastUseWeaponId;
-		int tmpchosed;
+		int carId;
 		// The first car matching either the last police or the last sport car is shown. With no
 		// match, slot 0 is shown.
 		for( int i = 0,max = carWeaponManager.getCarIdLenth(); i < max ; ++ i ) {
-			tmpchosed = carWeaponManager.getCarId(i);
-			if(tmpchosed == Settings.lastUsePoliceCarId) {
+			carId = carWeaponManager.getCarId(i);
+			if(carId == Settings.lastUsePoliceCarId) {
 				currentShowCarIndex = i;
 				preSelectButtonIndex = i;
 				SeletedId = i;
 				break;
-			} else if(tmpchosed == Settings.lastUseSportCarId) {
+			} else if(carId == Settings.lastUseSportCarId) {
 				currentShowCarIndex = i;		
 				preSelectButtonIndex = i;	
 				SeletedId = i;
@@ -575,7 +575,7 @@ public class UIChooseCarScreenManager : MonoBehaviour {
 		}
 	}
 
-	void initScrollLenth(int cnt, string str){
+	void initScrollLenth(int cnt, string prefix){
 		for(int i = 0; i < cnt; ++ i){
 			selectButtons[i].SetActiveRecursively(true);
 		}
@@ -584,7 +584,7 @@ public class UIChooseCarScreenManager : MonoBehaviour {
 		}
 
 		for(int i = 0; i < cnt; ++i ){
-			selectButtonsSprite[i].spriteName = str + (i + 1);
+			selectButtonsSprite[i].spriteName = prefix + (i + 1);
 			selectButtonsSprite[i].MakePixelPerfect();
 		}
 	}
@@ -619,8 +619,8 @@ public class UIChooseCarScreenManager : MonoBehaviour {
 		var carFixLeftTime = Settings.carFixLeftTime[carId] - Settings.onLineTime;
 		// The bar row is shifted right by 34 per slot the car does not use. With 5 bars and
 		// fixLimited 3 the offset is 68.
-		tmpV3.Set(34 * (fixProcess.Count - AttributionInfo.carAttributions[carId].fixLimited), 0, 0);
-		fixProcessBarFather.localPosition = tmpV3;
+		fixBarsPosition.Set(34 * (fixProcess.Count - AttributionInfo.carAttributions[carId].fixLimited), 0, 0);
+		fixProcessBarFather.localPosition = fixBarsPosition;
 		//调整修车进度条
 		for(int i = 0,max = nowFixLevel; i < max ; ++ i) {
 			fixProcess[i].enabled = true;
@@ -926,16 +926,16 @@ public class UIChooseCarScreenManager : MonoBehaviour {
 			toolFixState.SetActiveRecursively(true);
 		}
 	}
-	string tmpString;
+	string buttonName;
 
 	/// <summary>
 	/// The slot index is the last character of the button's name, so only slots 0-9 can be told
 	/// apart. A name not ending in a digit selects slot 0.
 	/// </summary>
 	void selectButtonsClick(GameObject button){		
-		tmpString = button.name;
+		buttonName = button.name;
 		int index;
-		if(!int.TryParse(tmpString.Substring(tmpString.Length - 1, 1), out index)) {
+		if(!int.TryParse(buttonName.Substring(buttonName.Length - 1, 1), out index)) {
 			index = 0;
 		}
 

@@ -18,7 +18,7 @@ public class UILoadingScreenManager : MonoBehaviour {
 	private AsyncOperation async = null;
 	private int preScreenKind = -1;
 	private int cnt = 0;
-	private Vector3 tmpVector = Vector3.zero;
+	private Vector3 signAngles = Vector3.zero;
 	
 	void Start () {
 		
@@ -82,8 +82,8 @@ public class UILoadingScreenManager : MonoBehaviour {
 	
 	private void SetLoadingPercentage(float process){
 		// 10 degrees per unit: cnt 36 gives -360, one full turn.
-		tmpVector.z = -process*10;
-		sign.localEulerAngles = tmpVector;
+		signAngles.z = -process*10;
+		sign.localEulerAngles = signAngles;
 		
 	}
 }

@@ -121,13 +121,13 @@ public class UIUpgradeCarScreenManager : MonoBehaviour
 		for(int i=0,max=selectButtons.Count; i<max; ++i)
 		{
 			UIEventListener.GetNoClickSound(selectButtons[i]).onClick += selectButtonsClick;
-			List<UIWidget> temp = new List<UIWidget>();
+			List<UIWidget> childWidgets = new List<UIWidget>();
 			Transform trans = selectButtons[i].transform;
 			for(int j=0,jMax=trans.GetChildCount(); j<jMax; ++j)
 			{
-				temp.Add(trans.GetChild(j).GetComponent<UIWidget>());
+				childWidgets.Add(trans.GetChild(j).GetComponent<UIWidget>());
 			}
-			buttonMaterailContain.Add(temp);
+			buttonMaterailContain.Add(childWidgets);
 		}
 		
 		WUWManager = weaponUpgradeWindow.GetComponent<WeaponUpgradeWindowmanager>();
@@ -216,30 +216,30 @@ public class UIUpgradeCarScreenManager : MonoBehaviour
 	{
 		TutorBg2.enabled = true;
 		TutorBg2.transform.localPosition = Vector3.zero;
-		UIWidget[] list = button.GetComponentsInChildren<UIWidget>();
+		UIWidget[] widgets = button.GetComponentsInChildren<UIWidget>();
 		
-		for (int i = 0, max = list.Length; i < max; i++)
+		for (int i = 0, max = widgets.Length; i < max; i++)
 		{
 			// Raising every widget of the button by 200 lifts it above TutorBg2 so it stays
 			// visible and clickable through the dimmed background.
-			list[i].depth += 200;
+			widgets[i].depth += 200;
 		}
 	}
 	
 	void removeTutorBg(GameObject button)
 	{
-		UIWidget[] list = button.GetComponentsInChildren<UIWidget>();
+		UIWidget[] widgets = button.GetComponentsInChildren<UIWidget>();
 		
-		for (int i = 0, max = list.Length; i < max; i++)
+		for (int i = 0, max = widgets.Length; i < max; i++)
 		{
 			// Widgets still below 150 were never raised, so lowering stops here; this keeps a
 			// second call from pushing depths down twice.
-			if (list[i].depth < 150)
+			if (widgets[i].depth < 150)
 			{
 				return;
 			}
 			
-			list[i].depth -= 200;
+			widgets[i].depth -= 200;
 		}
 	}
 	
@@ -412,26 +412,26 @@ public class UIUpgradeCarScreenManager : MonoBehaviour
 		buyWindowPanel.SetActiveRecursively(false);
 	}
 	
-	void initCurShowCarId(int curShowCarIndex)
+	void initCurShowCarId(int carId)
 	{
 		// Splits a global car id into kind and in-kind index. Police ids come first, then sports,
 		// then off-road, so id POLICECARNUM + 2 becomes sports car index 2.
-		if(curShowCarIndex >= GlobalDefine.POLICECARNUM + GlobalDefine.SPORTCARNUM)
+		if(carId >= GlobalDefine.POLICECARNUM + GlobalDefine.SPORTCARNUM)
 		{
 			currentCarKind = CarKind.offRoadCar;
-			currentShowCarIndex = curShowCarIndex - GlobalDefine.POLICECARNUM - GlobalDefine.SPORTCARNUM;
+			currentShowCarIndex = carId - GlobalDefine.POLICECARNUM - GlobalDefine.SPORTCARNUM;
 			curOffRoadCarIndex = currentShowCarIndex;
 		}
-		else if(curShowCarIndex >= GlobalDefine.POLICECARNUM)
+		else if(carId >= GlobalDefine.POLICECARNUM)
 		{
 			currentCarKind = CarKind.sportsCar;
-			currentShowCarIndex = curShowCarIndex - GlobalDefine.POLICECARNUM;
+			currentShowCarIndex = carId - GlobalDefine.POLICECARNUM;
 			curSportCarIndex = currentShowCarIndex;
 		}
 		else
 		{	
 			currentCarKind = CarKind.policeCar;
-			currentShowCarIndex = curShowCarIndex;
+			currentShowCarIndex = carId;
 			curPoliceCarIndex = currentShowCarIndex;
 		}
 	}
@@ -485,10 +485,10 @@ public class UIUpgradeCarScreenManager : MonoBehaviour
 		flushMaxLevelSign(currentShowWeaponKind,currentShowWeaponKind);
 	}
 	
-	bool initCarInfo(int currentShowCarKind)
+	bool initCarInfo(int carId)
 	{
 		
-		currentShowCarID = currentShowCarKind;
+		currentShowCarID = carId;
 		CarInfo carInfo = GameData.getCarInfo(currentShowCarID);
 		if(carInfo == null)
 		{
@@ -667,7 +667,7 @@ public class UIUpgradeCarScreenManager : MonoBehaviour
 	/// Shows the first cnt slot buttons and hides the rest, naming their sprites prefix plus a
 	/// 1-based index, for example "J1". cnt must not exceed selectButtons.Count.
 	/// </summary>
-	void initScrollLenth(int cnt, string str)
+	void initScrollLenth(int cnt, string prefix)
 	{
 		curShowCarCnt = cnt;
 		for(int i=0; i<cnt; ++i)
@@ -680,7 +680,7 @@ public class UIUpgradeCarScreenManager : MonoBehaviour
         }
 		for(int i=0; i<cnt; ++i)
 		{
-			selectButtonsSprite[i].spriteName = str + (i + 1);
+			selectButtonsSprite[i].spriteName = prefix + (i + 1);
 			selectButtonsSprite[i].MakePixelPerfect();
 		}
 	}
@@ -1211,16 +1211,16 @@ public class UIUpgradeCarScreenManager : MonoBehaviour
 		}
 	}
 
-	string tmpString;
+	string buttonName;
 	
 	void selectButtonsClick(GameObject button)
 	{
-		tmpString = button.name;
-		int length = tmpString.Length;
+		buttonName = button.name;
+		int length = buttonName.Length;
 		int index;
 		// The slot index is the last character of the button name, so only single-digit names
 		// (0–9) map correctly; a non-digit falls back to slot 0.
-		if(!int.TryParse(tmpString.Substring(length-1, 1),out index))
+		if(!int.TryParse(buttonName.Substring(length-1, 1),out index))
 		{
 			index = 0;
 		}
