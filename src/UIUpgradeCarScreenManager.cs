@@ -724,7 +724,7 @@ public class UIUpgradeCarScreenManager : MonoBehaviour
 		
 		CarGradeInfo carGradeInfo = Settings.getCarGradeInfo(id);
 		// A car counts as full level only when all four parts reach MaxCarPartUpgradeLevel.
-		for(int j=0; j<4; j++)
+		for(int j=0; j<(int)CarPartType.CarPartCnt; j++)
 		{
 			if(carGradeInfo.getCarUpgradeLevel(j) < GlobalDefine.MaxCarPartUpgradeLevel)
 			{
