@@ -734,11 +734,11 @@ public class MapInfo : MonoBehaviour
         }
         else
         {
-            GameObject ob2;
+            GameObject sceneObject;
             for (int i = 1; i <5 ; i++)
             {
-                ob2=GameObject.Find("changjing"+i);
-                if (ob2!=null)
+                sceneObject=GameObject.Find("changjing"+i);
+                if (sceneObject!=null)
                 {
                     mapEdgeName = MapEdgeFileNameHead + i;
                     ChaseAIFlushRuleName = ChaseAIFlushRuleNameHead + i;

@@ -62,15 +62,15 @@ public class RacingGameDataCreater : MonoBehaviour
 	private float wantedY = 0;
 	private float passTime;
 	void Awake() {
-		GameObject obj = GameObject.FindWithTag("UserControlInput");
-		carObjManager = obj.GetComponent<PlayerCarObjectManager>();
+		GameObject userControlInput = GameObject.FindWithTag("UserControlInput");
+		carObjManager = userControlInput.GetComponent<PlayerCarObjectManager>();
 
 		RacingMap = carObjManager.RacingMap;
 		mapPath = carObjManager.mapDrawPath;
 		racingMapParent = RacingMap.parent;
-		AIWaypointPrefixName = obj.GetComponent<MapPointEditor>().preName;
-        bgCarManager = obj.GetComponent<BgCarManager>();
-        MapInfo mapInfo=obj.GetComponent<MapInfo>();
+		AIWaypointPrefixName = userControlInput.GetComponent<MapPointEditor>().preName;
+        bgCarManager = userControlInput.GetComponent<BgCarManager>();
+        MapInfo mapInfo=userControlInput.GetComponent<MapInfo>();
         mapInfo.LoadResouce();
         allWayPoints = mapInfo.allWayPoints;
         if (gameScreenManager == null){
@@ -672,7 +672,7 @@ public class RacingGameDataCreater : MonoBehaviour
 			line.localScale = new Vector3(5 / EndLine.localScale.y, 3, 1);
 		}
 		curIndex ++;
-		GameObject[] arr = new GameObject[GlobalDefine.POLICECARNUM + GlobalDefine.OFFROADCARNUM + GlobalDefine.SPORTCARNUM];
+		GameObject[] carPrefabs = new GameObject[GlobalDefine.POLICECARNUM + GlobalDefine.OFFROADCARNUM + GlobalDefine.SPORTCARNUM];
 		int carCnt = int.Parse(p[curIndex]);
 		
 		AICarCtrls = new List<AIController>();
@@ -700,12 +700,12 @@ public class RacingGameDataCreater : MonoBehaviour
 					PlayerCtrl.addDirectionSign(RacingJianTou);
 				}
 			}else {
-				// Each prefab is loaded once per kind and cached in arr.
-				if (arr[carId - 1] == null) {
-					arr[carId - 1] = readPlayerCars("AICarLoad", getCarName("AICar", carId -1));
+				// Each prefab is loaded once per kind and cached in carPrefabs.
+				if (carPrefabs[carId - 1] == null) {
+					carPrefabs[carId - 1] = readPlayerCars("AICarLoad", getCarName("AICar", carId -1));
 				}
 				
-				obj = Instantiate(arr[carId - 1]) as GameObject;
+				obj = Instantiate(carPrefabs[carId - 1]) as GameObject;
 				resetGameObjectName(obj);
 				CarControl ctrl = obj.GetComponent<CarControl>();
 				ctrl.maxTorque = float.Parse(q1[1], CultureInfo.InvariantCulture);
