@@ -74,7 +74,7 @@ public class RacingGameDataCreater : MonoBehaviour
         mapInfo.LoadResouce();
         allWayPoints = mapInfo.allWayPoints;
         if (gameScreenManager == null){
-			gameScreenManager = GameObject.Find("UI Root").GetComponent<GameScreenManager>() as GameScreenManager;
+			gameScreenManager = GameObject.Find("UI Root").GetComponent<GameScreenManager>();
             gameData=gameScreenManager.gameData;
         }
 	}
@@ -613,8 +613,7 @@ public class RacingGameDataCreater : MonoBehaviour
 	}
 	
 	GameObject readPlayerCars(string HeadName,string fileName) {
-		GameObject obj = Resources.Load(HeadName + "/" + fileName, typeof(GameObject)) as GameObject;
-		return obj;
+		return Resources.Load(HeadName + "/" + fileName, typeof(GameObject)) as GameObject;
 	}
 	
 	void readRacingData(string fileName) {
