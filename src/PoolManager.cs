@@ -42,9 +42,7 @@ public class AICarPoolManager
 	}
 	private GameObject readPlayerCars(string HeadName, string fileName )
 	{
-		GameObject obj = Resources.Load (HeadName + "/" + fileName, typeof(GameObject)) as GameObject;
-		
-		return obj;
+		return Resources.Load (HeadName + "/" + fileName, typeof(GameObject)) as GameObject;
 	}
 	public void update()
 	{

@@ -130,9 +130,7 @@ public class WeaponPoolManager : MonoBehaviour {
 
 	GameObject readWeapon(string HeadName ,  string fileName){
 
-		GameObject weapon =  Resources.Load(HeadName+"/"+fileName,typeof( GameObject)) as GameObject;
-
-		return weapon;
+		return Resources.Load(HeadName+"/"+fileName,typeof( GameObject)) as GameObject;
 	}
 
 	public  GameObject getWeapon(){
