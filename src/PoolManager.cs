@@ -490,13 +490,13 @@ public class PoolManager
 		newItem.Index=state;
 		return newItem;
 	}
-    public bool getIsHasCar(Vector3 v3)
+    public bool getIsHasCar(Vector3 position)
     {
         float minDis=5.0f;
         for (int i = 0, l = itemList.Count; i < l; i++)
         {
-            // Any shown item closer than 5 by MyMathf.HuffDis counts as a car at v3.
-            if (itemList[i].isActive() && MyMathf.HuffDis(itemList[i].objTransform.position, v3) < minDis)
+            // Any shown item closer than 5 by MyMathf.HuffDis counts as a car at position.
+            if (itemList[i].isActive() && MyMathf.HuffDis(itemList[i].objTransform.position, position) < minDis)
             {
                 return true;
             }
