@@ -1011,13 +1011,13 @@ public class GameScreenManager : MonoBehaviour {
     private void ButtonCtrlButtonClick(GameObject button)
     {
         // Both control choices then take the same close path as the tutorial button.
-        gameScreenSettingManager.changetButtonCtrl(0);
+        gameScreenSettingManager.changetButtonCtrl((int)CarControlKind.Buttons);
         CtrlTutorButtonClick(CtrlTutorButton);
     }
 
     private void GravityCtrlButtonClick(GameObject button)
     {
-        gameScreenSettingManager.changetButtonCtrl(2);
+        gameScreenSettingManager.changetButtonCtrl((int)CarControlKind.AutoAccGravity);
         CtrlTutorButtonClick(CtrlTutorButton);
     }
     

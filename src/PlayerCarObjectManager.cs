@@ -239,16 +239,16 @@ public class PlayerCarObjectManager : MonoBehaviour {
         {
             // Types 1 and 2 count destroyed cars, type 3 uses robber targets, and type 4 uses
             // police targets.
-            if (TaskList[i] == 1 || TaskList[i] == 2)
+            if (TaskList[i] == (int)TaskType.ArrestCar || TaskList[i] == (int)TaskType.DestroyCar)
             {
                 DestroyMissionIndex = i / 2;
             }
-            else if (TaskList[i] == 4)
+            else if (TaskList[i] == (int)TaskType.DestroyFlags)
             {
                 isPoliceTypeAim = true;
                 AimMisstionIndex = i / 2;
             }
-            else if (TaskList[i] == 3)
+            else if (TaskList[i] == (int)TaskType.CollectBadges)
             {
                 AimMisstionIndex = i / 2;
                 isPoliceTypeAim = false;

@@ -97,16 +97,16 @@ public class PlayerInfoController : MonoBehaviour {
 				totleValue += AttributionInfo.carAttributions[index].price;
 
 				for (int grade = 0 , size2 = Settings.carGradeInfo[index].underpanGrade ; grade < size2 ; grade++ ) {
-					totleValue += Settings.getCarPartUpgradePrice( index , 2 , grade);
+					totleValue += Settings.getCarPartUpgradePrice( index , (int)CarPartType.Underpan , grade);
 				}
 				for (int grade = 0 , size2 = Settings.carGradeInfo[index].eletricGrade ; grade < size2 ; grade++ ) {
-					totleValue += Settings.getCarPartUpgradePrice( index , 3, grade);
+					totleValue += Settings.getCarPartUpgradePrice( index , (int)CarPartType.Electric, grade);
 				}
 				for (int grade = 0 , size2 = Settings.carGradeInfo[index].engineGrade ; grade < size2 ; grade++ ) {
-					totleValue += Settings.getCarPartUpgradePrice( index , 0 , grade);
+					totleValue += Settings.getCarPartUpgradePrice( index , (int)CarPartType.Engine , grade);
 				}
 				for (int grade = 0 , size2 = Settings.carGradeInfo[index].carBodyGrade ; grade < size2 ; grade++ ) {
-					totleValue += Settings.getCarPartUpgradePrice( index , 1 , grade);
+					totleValue += Settings.getCarPartUpgradePrice( index , (int)CarPartType.CarBody , grade);
 				}
 			}
 		}
