@@ -89,15 +89,15 @@ public class FailedPanelManager : MonoBehaviour
   }
   public void initData(bool[] TaskState, List<int> values)
   {
-    int totleStar = 0;
-    int totleMoney = 0;
+    int totleStarCnt = 0;
+    int totleMoneyCnt = 0;
     // TaskState and values must not be longer than the sign and label lists. Stars count the true
     // entries, so {true,false,true} gives 2.
     for (int i = 0; i < TaskState.Length; i++)
     {
       if (TaskState[i])
       {
-        totleStar++;
+        totleStarCnt++;
         taskFinishedSign[i].spriteName = "dui";
       }
       else
@@ -107,11 +107,11 @@ public class FailedPanelManager : MonoBehaviour
     }
     for (int i = 0, length = values.Count; i < length; i++)
     {
-      totleMoney += values[i];
+      totleMoneyCnt += values[i];
       taskRewardLables[i].setEndValue(values[i]);
       taskRewardLables[i].resetToBegin();
     }
-    updateTotleValues(totleStar, totleMoney);
+    updateTotleValues(totleStarCnt, totleMoneyCnt);
   }
   #region 按钮回调
 

@@ -390,18 +390,18 @@ public class GameScreenManager : MonoBehaviour {
         TaskValue[index].pivot = UIWidget.Pivot.Center;
         if (index == 0)
         {
-            for (int taskNameIndex = 0, taskActionLength = taskAction1.Length; taskNameIndex < taskActionLength; taskNameIndex++)
+            for (int actionIndex = 0, taskActionLength = taskAction1.Length; actionIndex < taskActionLength; actionIndex++)
             {
-                var tweener = taskAction1[taskNameIndex];
+                var tweener = taskAction1[actionIndex];
                 tweener.enabled = true;
                 tweener.ResetToBeginning();
             }
         }
         else if (index == 1)
         {
-            for (int taskNameIndex = 0, taskActionLength = taskAction2.Length; taskNameIndex < taskActionLength; taskNameIndex++)
+            for (int actionIndex = 0, taskActionLength = taskAction2.Length; actionIndex < taskActionLength; actionIndex++)
             {
-                var tweener = taskAction2[taskNameIndex];
+                var tweener = taskAction2[actionIndex];
                 tweener.enabled = true;
                 tweener.ResetToBeginning();
             }

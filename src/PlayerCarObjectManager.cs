@@ -522,8 +522,8 @@ public class PlayerCarObjectManager : MonoBehaviour {
 
     private void removeEscapeModelAim(int i)
     {
-        Transform temp = EscapeModelAims[i];
-        if (temp == null)
+        Transform escapeModelAim = EscapeModelAims[i];
+        if (escapeModelAim == null)
         {
             return;
         }
