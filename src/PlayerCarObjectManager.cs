@@ -96,8 +96,7 @@ public class PlayerCarObjectManager : MonoBehaviour {
 
     private GameObject readPlayerCars(string HeadName,string fileName)
     {
-        GameObject tempCar = (GameObject)Resources.Load(HeadName + "/" + fileName, typeof(GameObject));
-        return tempCar;
+        return (GameObject)Resources.Load(HeadName + "/" + fileName, typeof(GameObject));
     }
     private float curTime = 0;
 
