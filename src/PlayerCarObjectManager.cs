@@ -96,8 +96,7 @@ public class PlayerCarObjectManager : MonoBehaviour {
 
     private GameObject readPlayerCars(string HeadName,string fileName)
     {
-        GameObject tempCar = (GameObject)Resources.Load(HeadName + "/" + fileName, typeof(GameObject));
-        return tempCar;
+        return (GameObject)Resources.Load(HeadName + "/" + fileName, typeof(GameObject));
     }
     private float curTime = 0;
 
@@ -239,16 +238,16 @@ public class PlayerCarObjectManager : MonoBehaviour {
         {
             // Types 1 and 2 count destroyed cars, type 3 uses robber targets, and type 4 uses
             // police targets.
-            if (TaskList[i] == 1 || TaskList[i] == 2)
+            if (TaskList[i] == (int)TaskType.ArrestCar || TaskList[i] == (int)TaskType.DestroyCar)
             {
                 DestroyMissionIndex = i / 2;
             }
-            else if (TaskList[i] == 4)
+            else if (TaskList[i] == (int)TaskType.DestroyFlags)
             {
                 isPoliceTypeAim = true;
                 AimMisstionIndex = i / 2;
             }
-            else if (TaskList[i] == 3)
+            else if (TaskList[i] == (int)TaskType.CollectBadges)
             {
                 AimMisstionIndex = i / 2;
                 isPoliceTypeAim = false;
@@ -522,8 +521,8 @@ public class PlayerCarObjectManager : MonoBehaviour {
 
     private void removeEscapeModelAim(int i)
     {
-        Transform temp = EscapeModelAims[i];
-        if (temp == null)
+        Transform escapeModelAim = EscapeModelAims[i];
+        if (escapeModelAim == null)
         {
             return;
         }
