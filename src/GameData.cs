@@ -15,11 +15,9 @@ public class GameData
         {
             return null;
         }
-        CarInfo carInfo = new CarInfo();
         // Upgrade rows for this car begin at kind * MaxCarPartUpgradeLevel in
         // AttributionInfo.carUpgradeAttrs.
-        carInfo = new CarInfo(AttributionInfo.carAttributions[kind], kind*GlobalDefine.MaxCarPartUpgradeLevel, Settings.carGradeInfo[kind]);
-        return carInfo;
+        return new CarInfo(AttributionInfo.carAttributions[kind], kind*GlobalDefine.MaxCarPartUpgradeLevel, Settings.carGradeInfo[kind]);
     }
     public static WeaponInfo getWeaponInfo(int curIndex) 
     {
