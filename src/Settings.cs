@@ -566,8 +566,8 @@ public class Settings {
 
 	public static bool CarLevelDataLevelUp(int carId, int carPartKind) {
 		CarGradeInfo newData = getCarGradeInfo(carId);
-		int[] carPartLevel = new int[4];
-		for (int i = 0; i < 4; i++) {
+		int[] carPartLevel = new int[(int)CarPartType.CarPartCnt];
+		for (int i = 0; i < (int)CarPartType.CarPartCnt; i++) {
 			if (carPartKind == i) {
 				if (newData.getCarUpgradeLevel(i) < GlobalDefine.MaxCarPartUpgradeLevel) {
 					carPartLevel[i] = newData.getCarUpgradeLevel(i) + 1;
@@ -585,16 +585,16 @@ public class Settings {
 		}
 		// Part kinds map to fields as 0 engine, 1 body, 2 underpan, 3 electric. The arguments
 		// follow the body, electric, engine, underpan order of saveCarLevelData.
-		saveCarLevelData(carId, newData.isBought, carPartLevel[1], carPartLevel[3], carPartLevel[0], carPartLevel[2]);
+		saveCarLevelData(carId, newData.isBought, carPartLevel[(int)CarPartType.CarBody], carPartLevel[(int)CarPartType.Electric], carPartLevel[(int)CarPartType.Engine], carPartLevel[(int)CarPartType.Underpan]);
 		AudioManager.instance.play(AudioManager.AUDIO_TYPE.UI_up);
 		int totleMaxCarCnt = 0;
-		for (int i = 0; i < 4; i++) {
+		for (int i = 0; i < (int)CarPartType.CarPartCnt; i++) {
 			if (carPartLevel[i] >= GlobalDefine.MaxCarPartUpgradeLevel) {
 				totleMaxCarCnt++;
 			}
 		}
 		// The achievement fires only when all four parts are at max level after this step.
-		if (totleMaxCarCnt == 4) {
+		if (totleMaxCarCnt == (int)CarPartType.CarPartCnt) {
 			addAchieveValue(8);
 		}
 		FlurryManager.GarageCar_upgradeLogEvent(carId);
