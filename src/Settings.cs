@@ -859,9 +859,9 @@ public class Settings {
 	}
 
 	static void initNetTime() {
-		long timeDay = Platform.Instance.GetNetTime();
+		long netSeconds = Platform.Instance.GetNetTime();
 		// Without net time, the daily bonus and VIP gift flags are left as loaded.
-		if (timeDay < 0) {
+		if (netSeconds < 0) {
 			isGotNet = false;
 			return;
 		}
@@ -870,12 +870,12 @@ public class Settings {
 		}
 		// Net time in seconds is divided into whole days. Any later day than the stored one
 		// reopens the daily bonus.
-		int beginNumber = (int)(timeDay / 86400);
-		if (beginNumber > lastLoginDay) {
+		int netDay = (int)(netSeconds / 86400);
+		if (netDay > lastLoginDay) {
 			isDailyBonusGetted = false;
 			// On each new day all three VIP gift flags are set to received.
 			setVIPCardState();
-			lastLoginDay = beginNumber;
+			lastLoginDay = netDay;
 		}
 		isGotNet = true;
 	}
