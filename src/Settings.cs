@@ -859,9 +859,9 @@ public class Settings {
 	}
 
 	static void initNetTime() {
-		long netSeconds = Platform.Instance.GetNetTime();
+		long timeDay = Platform.Instance.GetNetTime();
 		// Without net time, the daily bonus and VIP gift flags are left as loaded.
-		if (netSeconds < 0) {
+		if (timeDay < 0) {
 			isGotNet = false;
 			return;
 		}
@@ -870,12 +870,12 @@ public class Settings {
 		}
 		// Net time in seconds is divided into whole days. Any later day than the stored one
 		// reopens the daily bonus.
-		int netDay = (int)(netSeconds / 86400);
-		if (netDay > lastLoginDay) {
+		int beginNumber = (int)(timeDay / 86400);
+		if (beginNumber > lastLoginDay) {
 			isDailyBonusGetted = false;
 			// On each new day all three VIP gift flags are set to received.
 			setVIPCardState();
-			lastLoginDay = netDay;
+			lastLoginDay = beginNumber;
 		}
 		isGotNet = true;
 	}
