@@ -181,7 +181,7 @@ public class AIDriveControllerEscapeCar : AIDriveController {
 	{
 		int retIndex = u;
 		int preIndex = u;
-		float maxDis = 10000000000;
+		float maxDis = MyMathf.INF;
 		float tmpDis = 0;
 
 		Vector3 localAIPosition;
@@ -224,7 +224,7 @@ public class AIDriveControllerEscapeCar : AIDriveController {
 	{
 		int retIndex = u;
 		int preIndex = u;
-		float minDis = 10000000000;
+		float minDis = MyMathf.INF;
 		float tmpDis = 0;
 
 		Vector3 localAIPosition;
