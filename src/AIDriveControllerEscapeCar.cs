@@ -179,9 +179,9 @@ public class AIDriveControllerEscapeCar : AIDriveController {
 	/// </summary>
 	public int findNextFarEscapepoint(int u)
 	{
-		int retIndex = u;
-		int preIndex = u;
-		float maxDis = MyMathf.INF;
+		int branchIndex = u;
+		int bestIndex = u;
+		float minDis = MyMathf.INF;
 		float tmpDis = 0;
 
 		Vector3 localAIPosition;
@@ -191,8 +191,8 @@ public class AIDriveControllerEscapeCar : AIDriveController {
 		for (int i = mapInfo.path[u] ; i != -1; i = mapInfo.edges[i].next)
 		{
 			tmpDis = 0;
-			retIndex = mapInfo.edges[i].v;
-			localAIPosition = AICarTransform.InverseTransformPoint(mapInfo.getWayPoint(retIndex));
+			branchIndex = mapInfo.edges[i].v;
+			localAIPosition = AICarTransform.InverseTransformPoint(mapInfo.getWayPoint(branchIndex));
 
 			// The branch angle uses -x,-z and the pursuer angle uses x,z. A branch straight ahead
 			// and a pursuer straight behind both give 0°, so the smallest total marks the branch
@@ -207,14 +207,14 @@ public class AIDriveControllerEscapeCar : AIDriveController {
 				tmpDis += Mathf.Abs(Mathf.DeltaAngle(currentAngle, escapeAngle)) * escapeFactor;
 			}
 
-			if (tmpDis < maxDis)
+			if (tmpDis < minDis)
 			{
-				maxDis = tmpDis;
-				preIndex = retIndex;
+				minDis = tmpDis;
+				bestIndex = branchIndex;
 			}
 		}
 
-		return preIndex;
+		return bestIndex;
 	}
 
 	/// <summary>
@@ -222,8 +222,8 @@ public class AIDriveControllerEscapeCar : AIDriveController {
 	/// </summary>
 	private int findNextNearEscapepoint(int u)
 	{
-		int retIndex = u;
-		int preIndex = u;
+		int branchIndex = u;
+		int bestIndex = u;
 		float minDis = MyMathf.INF;
 		float tmpDis = 0;
 
@@ -234,24 +234,24 @@ public class AIDriveControllerEscapeCar : AIDriveController {
 		{
 			tmpDis = 0;
 
-			retIndex = mapInfo.edges[i].v;
-			localAIPosition = AICarTransform.InverseTransformPoint(mapInfo.getWayPoint(retIndex));
+			branchIndex = mapInfo.edges[i].v;
+			localAIPosition = AICarTransform.InverseTransformPoint(mapInfo.getWayPoint(branchIndex));
 			currentAngle = Mathf.Atan2(-localAIPosition.x, -localAIPosition.z) * Mathf.Rad2Deg;
 
 			//huff距离
 			tmpDis = localAIPosition.magnitude;
 
 			// The point just left is skipped. If it was the only branch, u itself is returned.
-			if (preWayPoint != retIndex &&  tmpDis < minDis )
+			if (preWayPoint != branchIndex &&  tmpDis < minDis )
 			{
 				minDis = tmpDis;
-				preIndex = retIndex;
+				bestIndex = branchIndex;
 			}
 
 			
 		}
 
-		return preIndex;
+		return bestIndex;
 	}
 
 	List<RouteValue> routeValue;
@@ -260,8 +260,8 @@ public class AIDriveControllerEscapeCar : AIDriveController {
 	/// </summary>
 	public int findNextMidFarEscapepoint(int u)
 	{
-		int retIndex = u;
-		int preIndex = u;
+		int branchIndex = u;
+		int bestIndex = u;
 
 		Vector3 localAIPosition;
 
@@ -278,10 +278,10 @@ public class AIDriveControllerEscapeCar : AIDriveController {
 		{
 			tmpDis = 0;
 
-			retIndex = mapInfo.edges[i].v;
+			branchIndex = mapInfo.edges[i].v;
 
 
-			localAIPosition = AICarTransform.InverseTransformPoint(mapInfo.getWayPoint(retIndex));
+			localAIPosition = AICarTransform.InverseTransformPoint(mapInfo.getWayPoint(branchIndex));
 
 			currentAngle = Mathf.Atan2(-localAIPosition.x, -localAIPosition.z) * Mathf.Rad2Deg;
 
@@ -300,13 +300,13 @@ public class AIDriveControllerEscapeCar : AIDriveController {
 			}
 
 			// Each pursuer adds at most 180, so this sorts the way back last.
-			if (preWayPoint == retIndex)
+			if (preWayPoint == branchIndex)
 			{
 				// 有可能进入死胡同，不允许回头
 				tmpDis += 500 + 180 * chaseAICars.Count;
 			}
 
-			routeValue.Add (new RouteValue(tmpDis, retIndex));
+			routeValue.Add (new RouteValue(tmpDis, branchIndex));
 
 		}
 
