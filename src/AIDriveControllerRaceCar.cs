@@ -201,21 +201,21 @@ public class AIDriveControllerRaceCar : AIDriveController
 	{
 		if (!isSprinting)
 		{
-			tmp = waypoints[getRealWayPointIndex(currentWaypoint)].position - waypoints[getRealWayPointIndex(preWayPoint)].position;
+			segment = waypoints[getRealWayPointIndex(currentWaypoint)].position - waypoints[getRealWayPointIndex(preWayPoint)].position;
 		}
 		else
 		{
-			tmp = EndPosition - waypoints[getRealWayPointIndex(preWayPoint)].position;
+			segment = EndPosition - waypoints[getRealWayPointIndex(preWayPoint)].position;
 		}
 		// Fraction of the current segment covered, clamped to 0..1; halfway adds half of
 		// curPointScore. curPointScore stays 0 until the first waypoint is passed.
-		float a = Mathf.Clamp01(Mathf.Abs(Vector3.Dot(AICarTransform.position - waypoints[getRealWayPointIndex(preWayPoint)].position, tmp) / tmp.sqrMagnitude));
-		return curRankScore + curPointScore * a;
+		float segmentFraction = Mathf.Clamp01(Mathf.Abs(Vector3.Dot(AICarTransform.position - waypoints[getRealWayPointIndex(preWayPoint)].position, segment) / segment.sqrMagnitude));
+		return curRankScore + curPointScore * segmentFraction;
 	}
 
-	Vector3 tmp;
+	Vector3 segment;
 
-	Transform tmpTran;
+	Transform curWayPointTransform;
 
 	private bool RacingAI()
 	{
@@ -239,12 +239,12 @@ public class AIDriveControllerRaceCar : AIDriveController
 			}
 		}
 
-		tmpTran = waypoints[curWayPoint % WPCnt];
-		if (curWayPoint < RoundTotleNum && tmpTran != null)
+		curWayPointTransform = waypoints[curWayPoint % WPCnt];
+		if (curWayPoint < RoundTotleNum && curWayPointTransform != null)
 		{
 			// The reach radius shrinks with speed: speed 40 gives 0.5×RoadWidth, 80 and above the
 			// full width, never below 0.4.
-			if (MyMathf.HuffDis(tmpTran.position , AICarTransform.position) < GlobalDefine.RoadWidth * Mathf.Clamp(m_currentSpeed / 80f, 0.4f, 1f))
+			if (MyMathf.HuffDis(curWayPointTransform.position , AICarTransform.position) < GlobalDefine.RoadWidth * Mathf.Clamp(m_currentSpeed / 80f, 0.4f, 1f))
 			{
 				curWayPoint++;
 			}
