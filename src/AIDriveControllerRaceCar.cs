@@ -117,18 +117,13 @@ public class AIDriveControllerRaceCar : AIDriveController
 
 	private float getBending(Vector3 pre, Vector3 cur, Vector3 next)
 	{
-		float re = -1;
-
 		// If two points coincide, normalized gives zero, the dot is 0 and the angle reads 90, so
 		// it counts as a corner.
-		re = Mathf.Acos(
+		return Mathf.Acos(
 			Vector3.Dot(
 			(pre - cur).normalized, (next - cur).normalized
 			)
 			) * Mathf.Rad2Deg;
-
-
-		return re;
 	}
 
 	protected override void controlEnter()
