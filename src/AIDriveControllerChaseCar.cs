@@ -517,11 +517,11 @@ public class AIDriveControllerChaseCar : AIDriveController {
     }
 
     private bool ChaseNextWayPoint() {
-        float pre_position = pre[currentWaypoint];
+        int nextWayPoint = pre[currentWaypoint];
         // A negative pre means there is no route from here, or the car stands on the target's
         // waypoint, whose pre is -1. The car is snapped to its nearest waypoint and a new plan is
         // made, and false reports that this step had no next waypoint.
-        if (pre_position < 0) {
+        if (nextWayPoint < 0) {
             initAICarWayPointPosition();
             this.AStar(this.targetCarInfo.curPoint, currentWaypoint);
             return false;
