@@ -133,19 +133,19 @@ public class DistanceRandom  {
 	
 	private void addCurUsedState(){
 		
-		int temp = curUsedState+1;
+		int nextState = curUsedState+1;
 
 		// At 30 the state wraps to 0, and flushAllUsedState strips released states' bits from
 		// every waypoint before searching again.
-		while (temp<30 && isCurStateInUsed(temp)) {
+		while (nextState<30 && isCurStateInUsed(nextState)) {
 			
-			temp++;
+			nextState++;
 			
 		}
 		
-		if(temp<30)
+		if(nextState<30)
 		{
-			curUsedState = temp;
+			curUsedState = nextState;
 		}
 		else
 		{
