@@ -182,7 +182,7 @@ public class CarUpgradeWindowManager : MonoBehaviour {
     //! 更改显示
     public void init(int carIndex){
         carId = carIndex;
-        initShowState(carIndex, 0);
+        initShowState(carIndex, (int)CarPartType.Engine);
     }
 
     /*! 根据carIndex 和 CarPartType( 0-3 ) 来初始化显示状态 */
@@ -235,7 +235,7 @@ public class CarUpgradeWindowManager : MonoBehaviour {
         price            = curCarPartAtt.cost;
 
         // 设置属性描述处
-        if (carPartKind == 0) {
+        if (carPartKind == (int)CarPartType.Engine) {
             item1Sign.spriteName = jiasu;
             item2Sign.spriteName = sudu;
             
@@ -260,7 +260,7 @@ public class CarUpgradeWindowManager : MonoBehaviour {
             newPosi.x           += item2value.printedSize.x;
             newPosi.x           *= 0.75f;
             nextLevelUp2.transform.localPosition = newPosi;
-        } else if (carPartKind == 1) {
+        } else if (carPartKind == (int)CarPartType.CarBody) {
             item1Sign.spriteName = shanghai;
             item2Sign.spriteName = hp;
 
@@ -282,7 +282,7 @@ public class CarUpgradeWindowManager : MonoBehaviour {
             newPosi             = item2value.transform.localPosition;
             newPosi.x           += item2value.text.Length * 14;
             nextLevelUp2.transform.localPosition = newPosi;
-        } else if (carPartKind == 2) {
+        } else if (carPartKind == (int)CarPartType.Underpan) {
             float scale = getShowProcessScale(carAttr.minSpeed, carAttr.maxSpeed, curCarInfo.speed);
             item1Process.width  = (int)(scale * processLenth);
             item1value.text     = curCarInfo.speed.ToString("f0") + "km/h";
@@ -359,17 +359,17 @@ public class CarUpgradeWindowManager : MonoBehaviour {
             titleLabel.text = CarPartName[kind];
         }
 
-        if(kind == 0){
+        if(kind == (int)CarPartType.Engine){
             setWidgetsColor(engineGradeWidgets, Color.white);
             setWidgetsColor(carBodyWidgets, Color.gray);
             setWidgetsColor(underpanGradeWidgets, Color.gray);
             setWidgetsColor(eletricGradeWidgets, Color.gray);
-        }else if(kind == 1){
+        }else if(kind == (int)CarPartType.CarBody){
             setWidgetsColor(engineGradeWidgets, Color.gray);
             setWidgetsColor(carBodyWidgets, Color.white);
             setWidgetsColor(underpanGradeWidgets, Color.gray);
             setWidgetsColor(eletricGradeWidgets, Color.gray);
-        }else if(kind == 2){
+        }else if(kind == (int)CarPartType.Underpan){
             setWidgetsColor(engineGradeWidgets, Color.gray);
             setWidgetsColor(carBodyWidgets, Color.gray);
             setWidgetsColor(underpanGradeWidgets, Color.white);
@@ -573,22 +573,22 @@ public class CarUpgradeWindowManager : MonoBehaviour {
 
     //点击发动机按键
     private void engineGradeClick(GameObject button){
-        initShowState(carId, 0);
+        initShowState(carId, (int)CarPartType.Engine);
     }
 
     //点击车身按键
     private void carBodyClick(GameObject button){
-        initShowState(carId, 1);
+        initShowState(carId, (int)CarPartType.CarBody);
     }
 
     //点击底盘按键
     private void underpanGradeClick(GameObject button){
-        initShowState(carId, 2);
+        initShowState(carId, (int)CarPartType.Underpan);
     }
 
     //点击电器按键
     private void eletricGradeClick(GameObject button){
-        initShowState(carId, 3);
+        initShowState(carId, (int)CarPartType.Electric);
     }   
 
     //添加按键动作

@@ -17,7 +17,7 @@ public class UpGradeAndFixTimeManager
     /// negative.
     /// </summary>
     private const int Offset = 20;
-    private const int CarPartCnt = 4;
+    private const int CarPartCnt = (int)CarPartType.CarPartCnt;
 
     private static UpGradeAndFixTimeManager instance;
 
