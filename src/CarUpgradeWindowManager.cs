@@ -456,11 +456,11 @@ public class CarUpgradeWindowManager : MonoBehaviour {
 
     private void flushToolNumLabel(){
         // Runs every frame from Update. The label is only rewritten when the count changes.
-        float lt = TotlLeftTime * 1.0f/TotleToolNum;
+        float timePerTool = TotlLeftTime * 1.0f/TotleToolNum;
         // Tools needed is the ceiling of remaining time over the time one tool covers; subtracting
         // EPS stops an exact multiple rounding up. Example: total 600 s and 3 tools gives 200 s
         // per tool, so 250 s left needs 2 tools and 400 s left needs 2, not 3.
-        flushToolNumLabel((int)((curLeftTime + lt - MyMathf.EPS) / lt));
+        flushToolNumLabel((int)((curLeftTime + timePerTool - MyMathf.EPS) / timePerTool));
     }
 
     //刷新道具按钮的显示
