@@ -73,9 +73,9 @@ public class AchieveItemManager : MonoBehaviour
 		AchieveName.text = data.name;
 		// The text before the first bracket and after the last is kept. The current target number
 		// goes between them, so "Win [x] fights" with target 5 shows "Win 5 fights".
-		string[] temp = (data.distruction).Split('[', ']');
-		preStruction = temp[0];
-		endStruction = temp[temp.Length - 1];
+		string[] parts = (data.distruction).Split('[', ']');
+		preStruction = parts[0];
+		endStruction = parts[parts.Length - 1];
 		
 		//flushState
 		for (int i = 0; i < 5; i++)

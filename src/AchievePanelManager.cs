@@ -40,23 +40,23 @@ public class AchievePanelManager : MonoBehaviour
 		AchieveItems = new List<Transform>();
 		AchieveItemManagers = new List<AchieveItemManager>();
 		
-		GameObject tempObj;
-		AchieveItemManager tempCS;
+		GameObject itemObject;
+		AchieveItemManager itemManager;
 		// Row i reads Settings.achieveLevel[i] and achieveValue[i], so data order must match those
 		// arrays.
 		for (int i = 0, length = AttributionInfo.achivementData.Count; i < length; i++)
 		{
-			tempObj = Instantiate(achieveItem) as GameObject;
-			tempCS = tempObj.GetComponent<AchieveItemManager>();
-			tempObj.transform.parent = Grid;
-			tempObj.name = "Item" + i;
+			itemObject = Instantiate(achieveItem) as GameObject;
+			itemManager = itemObject.GetComponent<AchieveItemManager>();
+			itemObject.transform.parent = Grid;
+			itemObject.name = "Item" + i;
 			// Setting the parent keeps the world transform, so the local position and scale are
 			// reset here.
-			tempObj.transform.localPosition = Vector3.zero;
-			tempObj.transform.localScale = Vector3.one;
-			tempCS.setData(scrollView, moneyAction, AttributionInfo.achivementData[i], i);
-			AchieveItems.Add(tempObj.transform);
-			AchieveItemManagers.Add(tempCS);
+			itemObject.transform.localPosition = Vector3.zero;
+			itemObject.transform.localScale = Vector3.one;
+			itemManager.setData(scrollView, moneyAction, AttributionInfo.achivementData[i], i);
+			AchieveItems.Add(itemObject.transform);
+			AchieveItemManagers.Add(itemManager);
 		}
 	}
 

@@ -199,17 +199,17 @@ public class UIMainScreenManager : MonoBehaviour {
 	}
 	
 	public void flushAchieveShiningSignState(){
-		bool value = false;
+		bool hasClaimable = false;
 		for(int idx=0,cnt =Settings.achieveLevel.Length;idx<cnt;idx++){
 			// Claimable when the achievement is below its top level and its value reaches the
 			// threshold for the current level; the && order checks the level before levelLimited
 			// is indexed.
 			if(Settings.achieveLevel[idx] <AttributionInfo.achivementData[idx].level && AttributionInfo.achivementData[idx].levelLimited[Settings.achieveLevel[idx]]<=Settings.achieveValue[idx]){
-				value = true;
+				hasClaimable = true;
 				break;
 			}
 		}
-		achieveShiningSign.enabled = value;
+		achieveShiningSign.enabled = hasClaimable;
 	}
 	
 	/// <summary>

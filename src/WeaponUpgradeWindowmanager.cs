@@ -163,36 +163,36 @@ public class WeaponUpgradeWindowmanager : MonoBehaviour {
 		this.process[0].fillAmount = value * 1.0f / weapon.getMaxAtkDamage();
 		processLable[0].text = value.ToString("f0") + "";
 		plusNumLabel[0].text = "+ " + upgradeInfo.damage;
-		Vector3 PP = processLable[0].transform.localPosition;
+		Vector3 plusPosition = processLable[0].transform.localPosition;
 		// Place the plus label just after the value text, taking about 14 units per character:
 		// "120" shifts it 42 units.
-		PP.x += processLable[0].text.Length * 14;
-		plusNumLabel[0].transform.localPosition = PP;
+		plusPosition.x += processLable[0].text.Length * 14;
+		plusNumLabel[0].transform.localPosition = plusPosition;
 
 		
 		value = weaponInfo.shootDistance;
 		this.process[1].fillAmount = value * 1.0f / weapon.getMaxShootDistance();
 		processLable[1].text = value.ToString("f0") + "m";
 		plusNumLabel[1].text = " + " + upgradeInfo.shootDistance.ToString("f1");
-		PP = processLable[1].transform.localPosition;
-		PP.x += processLable[1].text.Length * 14;
-		plusNumLabel[1].transform.localPosition = PP;
+		plusPosition = processLable[1].transform.localPosition;
+		plusPosition.x += processLable[1].text.Length * 14;
+		plusNumLabel[1].transform.localPosition = plusPosition;
 		
 		value = weaponInfo.damageRange;
 		this.process[2].fillAmount = value * 1.0f / weapon.getMaxDamageRange();
 		processLable[2].text = value.ToString("f0") + "m";
 		plusNumLabel[2].text = " + " + upgradeInfo.boomRadius.ToString("f1");
-		PP = processLable[2].transform.localPosition;
-		PP.x += processLable[2].text.Length * 14;
-		plusNumLabel[2].transform.localPosition = PP;
+		plusPosition = processLable[2].transform.localPosition;
+		plusPosition.x += processLable[2].text.Length * 14;
+		plusNumLabel[2].transform.localPosition = plusPosition;
 		
 		value = weaponInfo.clipCnt;
 		this.process[3].fillAmount = value * 1.0f / weapon.getMaxClipCnt();
 		processLable[3].text = value + "";
 		plusNumLabel[3].text = "+ " + upgradeInfo.clipCnt;
-		PP = processLable[3].transform.localPosition;
-		PP.x += processLable[3].text.Length * 14;
-		plusNumLabel[3].transform.localPosition = PP;
+		plusPosition = processLable[3].transform.localPosition;
+		plusPosition.x += processLable[3].text.Length * 14;
+		plusNumLabel[3].transform.localPosition = plusPosition;
 
 		priceValue.text = price + "";
 	}
