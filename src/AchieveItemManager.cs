@@ -200,9 +200,9 @@ public class AchieveItemManager : MonoBehaviour
 		instruction.text = preStruction + achievedata.levelLimited[level] + endStruction;
 	}
 	
-	private void flushProcessValue(float level)
+	private void flushProcessValue(float progress)
 	{
-		if (level < MyMathf.EPS)
+		if (progress < MyMathf.EPS)
 		{
 			processBar.enabled = false;
 		}
@@ -211,7 +211,7 @@ public class AchieveItemManager : MonoBehaviour
 			processBar.enabled = true;
 		}
 		// With a 200 pixel background and progress 0.25, the bar is 50 pixels wide.
-		processBar.width = (int)(level * processLenth);
+		processBar.width = (int)(progress * processLenth);
 	}
 	
 	void ButtonClick(GameObject button)
