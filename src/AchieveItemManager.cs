@@ -73,9 +73,9 @@ public class AchieveItemManager : MonoBehaviour
 		AchieveName.text = data.name;
 		// The text before the first bracket and after the last is kept. The current target number
 		// goes between them, so "Win [x] fights" with target 5 shows "Win 5 fights".
-		string[] temp = (data.distruction).Split('[', ']');
-		preStruction = temp[0];
-		endStruction = temp[temp.Length - 1];
+		string[] parts = (data.distruction).Split('[', ']');
+		preStruction = parts[0];
+		endStruction = parts[parts.Length - 1];
 		
 		//flushState
 		for (int i = 0; i < 5; i++)
@@ -200,9 +200,9 @@ public class AchieveItemManager : MonoBehaviour
 		instruction.text = preStruction + achievedata.levelLimited[level] + endStruction;
 	}
 	
-	private void flushProcessValue(float level)
+	private void flushProcessValue(float progress)
 	{
-		if (level < MyMathf.EPS)
+		if (progress < MyMathf.EPS)
 		{
 			processBar.enabled = false;
 		}
@@ -211,7 +211,7 @@ public class AchieveItemManager : MonoBehaviour
 			processBar.enabled = true;
 		}
 		// With a 200 pixel background and progress 0.25, the bar is 50 pixels wide.
-		processBar.width = (int)(level * processLenth);
+		processBar.width = (int)(progress * processLenth);
 	}
 	
 	void ButtonClick(GameObject button)
